@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using ObreFen;
-using DG.Tweening;
 using Spine.Unity;
 
 public class StartController : MonoBehaviour

@@ -1,7 +1,6 @@
 using ObreFen;
 using System;
 using UnityEngine;
-using DG.Tweening;
 public class GameManager : SingletonMono<GameManager>
 {
 

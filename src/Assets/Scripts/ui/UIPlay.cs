@@ -299,7 +299,7 @@ public class UIPlay : UIBase
         _attackNum.text = "x" + Singleton<EntityMgr>.Instance.getPlayer().GetRoleHuoLiYuanZhuCount(10);
     }
 
-    public void addBulletLogic(bool isAddBulleted,float scale){
+    public void addBulletLogic(bool isAddBulleted,float scale = 1f){
         _bulletProgress.fillAmount = scale;
         if(!isAddBulleted)
         {
@@ -650,7 +650,7 @@ public class UIPlay : UIBase
         QuickSort(array, i + 1, end,bigToSmall);
     }
 
-    public void showTips(TipsType type,PropSkill skill){
+    public void showTips(TipsType type,PropSkill skill = PropSkill.PropSkill_None){
         for(int i = 0;i < _listTip.Count;i++)
         {
             if(_listTip[i].GetComponent<TipText>()._tipsType == type)

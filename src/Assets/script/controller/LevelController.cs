@@ -143,7 +143,7 @@ public class LevelController : ObreFen.SingletonMono<LevelController>
         // 加载序列地图
         string map =  "MapPrefab/Map" + (mapId + 1);
         string[] sArray = map.Split('/');
-        _mapObj    = ObreFen.Singleton<ObreFen.ObjPool>.Instance.OnGetObj(sArray[1], sArray[0]);
+        _mapObj    = ObreFen.Singleton<ObreFen.ObjPool>.Instance.OnGetObj(sArray[1], sArray[0] + "/");
         _mapCtr = _mapObj.GetComponent<MapController>();
 
         // 设置角色模型

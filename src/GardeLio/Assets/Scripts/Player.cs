@@ -237,7 +237,7 @@ public class Player
         PlayerPrefs.Save();
     }
 
-    public int GetGameMapID(int defaultValue)
+    public int GetGameMapID(int defaultValue = 0)
     {
         int data = 0;
         data = PlayerPrefs.GetInt("GameMapData", defaultValue);
@@ -255,7 +255,7 @@ public class Player
         PlayerPrefs.Save();
     }
 
-    public int GetGameMapLocked(int index, int defaultValue)
+    public int GetGameMapLocked(int index, int defaultValue = 0)
     {
         int data = 0;
         data = PlayerPrefs.GetInt("GameMapLockedData" + index, defaultValue);
@@ -272,7 +272,7 @@ public class Player
         PlayerPrefs.Save();
     }
 
-    public int GetUsedSkidID(int defaultValue)
+    public int GetUsedSkidID(int defaultValue = 0)
     {
         int data = 0;
         data = PlayerPrefs.GetInt("ROLESKIDDATA", defaultValue);
@@ -290,7 +290,7 @@ public class Player
         PlayerPrefs.Save();
     }
 
-    public int GetSkidsLocked(int index, int defaultValue)
+    public int GetSkidsLocked(int index, int defaultValue = 0)
     {
         int data = 0;
         data = PlayerPrefs.GetInt("ROLESKIDUNLOCKEDDATA" + index, defaultValue);
@@ -308,7 +308,7 @@ public class Player
         PlayerPrefs.Save();
     }
 
-    public int GetGameRoleLocked(int index, int defaultValue)
+    public int GetGameRoleLocked(int index, int defaultValue = 0)
     {
         int data = 0;
         data = PlayerPrefs.GetInt("ROLELOCKEDDATA" + index, defaultValue);
@@ -326,7 +326,7 @@ public class Player
         PlayerPrefs.Save();
     }
 
-    public int GetUsedRoleID(int defaultValue)
+    public int GetUsedRoleID(int defaultValue = 0)
     {
         int data = 0;
         data = PlayerPrefs.GetInt("ROLEIDDATA", defaultValue);
@@ -343,7 +343,7 @@ public class Player
         PlayerPrefs.Save();
     }
 
-    public int GetRoleSkinLocked(int roleid, int index, int defaultValue)
+    public int GetRoleSkinLocked(int roleid, int index, int defaultValue = 0)
     {
         int data = 0;
         data = PlayerPrefs.GetInt("RoleSkinLockedData" + roleid + index, defaultValue);
@@ -360,7 +360,7 @@ public class Player
         PlayerPrefs.Save();
     }
 
-    public int GetRoleSkinSelectID(int roleid, int defaultValue)
+    public int GetRoleSkinSelectID(int roleid, int defaultValue = 0)
     {
         int data = 0;
         data = PlayerPrefs.GetInt("RoleSkinSelectData" + roleid, defaultValue);
@@ -378,7 +378,7 @@ public class Player
         PlayerPrefs.Save();
     }
 
-    public int GetGameMechaLocked(int index, int defaultValue)
+    public int GetGameMechaLocked(int index, int defaultValue = 0)
     {
         int data = 0;
 
@@ -397,7 +397,7 @@ public class Player
         PlayerPrefs.Save();
     }
 
-    public int GetUsedMechaID(int defaultValue)
+    public int GetUsedMechaID(int defaultValue = 0)
     {
         int data = 0;
 
@@ -419,7 +419,7 @@ public class Player
         PlayerPrefs.Save();
     }
 
-    public int GetMechaLevel(int index, int defaultValue)
+    public int GetMechaLevel(int index, int defaultValue = 1)
     {
         int data = 0;
 
@@ -462,7 +462,7 @@ public class Player
         PlayerPrefs.Save();
     }
 
-    public int GetIsClickGood(int index, int defaultValue)
+    public int GetIsClickGood(int index, int defaultValue = 0)
     {
         int data = 0;
 
@@ -471,14 +471,14 @@ public class Player
         return data;
     }
 
-    public void SetBigGiftLockID(int index, int value)
+    public void SetBigGiftLockID(int index, int value = 1)
     {
         int lockid = value;
         PlayerPrefs.SetInt("BigGiftLocked" + index, lockid);
         PlayerPrefs.Save();
     }
 
-    public int GetBigGiftLockID(int index, int defaultValue)
+    public int GetBigGiftLockID(int index, int defaultValue = 0)
     {
         int data = 0;
 
@@ -516,7 +516,7 @@ public class Player
         PlayerPrefs.Save();
     }
 
-    public int GetRoleBulletLevel(int type, int defaultValue)
+    public int GetRoleBulletLevel(int type, int defaultValue = 0)
     {
         int data = 0;
 
@@ -602,7 +602,7 @@ public class Player
         return data;
     }
 
-    public void SetRedVersionBought(int index, int value)
+    public void SetRedVersionBought(int index, int value = 1)
     {
         PlayerPrefs.SetInt("strRedVersionBought" + index, value);
         PlayerPrefs.Save();
@@ -619,7 +619,7 @@ public class Player
     /// </summary>
     /// <param name="type"></param>
     /// <param name="addCount"></param>
-    public void chengjiuLogic(int type, int addCount)
+    public void chengjiuLogic(int type, int addCount = 1)
     {
         int taskindex = LevelController.Instance._playerCtr._TeskDataList[type][0];
         int dataindex = LevelController.Instance._playerCtr._TeskDataList[type][1];

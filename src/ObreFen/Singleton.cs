@@ -1,0 +1,22 @@
+namespace ObreFen
+{
+    /// <summary>
+    /// 普通单例：第一次取 Instance 时创建，之后一直是同一个对象（不随场景销毁）
+    /// </summary>
+    public class Singleton<T> where T : class, new()
+    {
+        private static T _instance;
+
+        public static T Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = new T();
+                }
+                return _instance;
+            }
+        }
+    }
+}
