@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -125,11 +124,11 @@ namespace UnityEngine
         }
 
         public void SendMessage(string methodName) => SendMessage(methodName, null);
-        public void SendMessage(string methodName, object value) => Life.Send(this, methodName, value, true);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => Life.Send(this, methodName, value, true);
+        public void SendMessage(string methodName, object value) => Life.Send(this, methodName, value);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => Life.Send(this, methodName, value);
         public void SendMessageUpwards(string methodName)
         {
-            for (Transform t = transform; t != null; t = t.parent) Life.Send(t.gameObject, methodName, null, true);
+            for (Transform t = transform; t != null; t = t.parent) Life.Send(t.gameObject, methodName, null);
         }
 
         // Finds an active object by name, or by a path of names ("A/B/C") that may start at any depth ("/A/B" at the roots).
@@ -155,8 +154,9 @@ namespace UnityEngine
         // First active object (depth-first in hierarchy order) that matches.
         static GameObject Search(Func<GameObject, bool> match, bool rootsOnly)
         {
-            foreach (var r in Engine.roots.ToArray())
-                if (r.active && !r.destroyed && Search(r, match, rootsOnly) is GameObject g) return g;
+            var roots = Engine.roots;
+            for (int i = 0; i < roots.Count; i++)
+                if (roots[i].active && !roots[i].destroyed && Search(roots[i], match, rootsOnly) is GameObject g) return g;
             return null;
         }
         static GameObject Search(GameObject go, Func<GameObject, bool> match, bool rootsOnly)
@@ -224,7 +224,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
@@ -292,7 +292,6 @@ namespace UnityEngine
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
 
         // Direct children by name, segment by segment, inactive ones included.
         public Transform Find(string path)

@@ -16,7 +16,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const float FrameTime = 1f / 60f;
+        const float FrameTime = 1f / 60f;
         public static bool QuitRequested;
 
         internal static readonly List<GameObject> roots = new List<GameObject>();
@@ -31,7 +31,7 @@ namespace UnityEngine
 
         // Per-frame input fed by Key/Tap/Drag.
         internal static readonly List<Event> guiEvents = new List<Event>();
-        static (IDragHandler drag, IBeginDragHandler begin, IEndDragHandler end, int phase, Vector2 pos)? dragEvent;
+        static (IDragHandler drag, IBeginDragHandler begin, IEndDragHandler end, Vector2 pos)? dragEvent;
 
         public static void Boot(string resourcesRoot, string prefsFile)
         {
@@ -108,7 +108,7 @@ namespace UnityEngine
                 if (toggle != null && toggle.enabled && toggle.interactable) toggle.isOn = !toggle.isOn;
             });
             Frame();
-            if (trigger != null) Safe(() => trigger.Fire(EventTriggerType.PointerUp, data));
+            if (trigger) Safe(() => trigger.Fire(EventTriggerType.PointerUp, data));
             return true;
         }
 
@@ -142,11 +142,11 @@ namespace UnityEngine
             {
                 Vector2 p = a + (b - a) * (i / (float)moves);
                 Press(p, TouchPhase.Moved, EventType.MouseDrag, 1);
-                if (target != null) dragEvent = (target as IDragHandler, i == 1 ? target as IBeginDragHandler : null, null, 1, p);
+                if (target != null) dragEvent = (target as IDragHandler, i == 1 ? target as IBeginDragHandler : null, null, p);
                 Frame();
             }
             Press(b, TouchPhase.Ended, EventType.MouseUp, 1);
-            if (target != null) dragEvent = (null, null, target as IEndDragHandler, 2, b);
+            if (target != null) dragEvent = (null, null, target as IEndDragHandler, b);
             Frame();
         }
 
@@ -255,15 +255,16 @@ namespace UnityEngine
     // MonoBehaviour messages found by reflection, activation and destruction.
     static class Life
     {
-        static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<Type, Dictionary<string, MethodInfo>> messages = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         internal static MethodInfo Message(Type type, string name)
         {
-            if (messages.TryGetValue((type, name), out var m)) return m;
+            if (!messages.TryGetValue(type, out var byName)) messages[type] = byName = new Dictionary<string, MethodInfo>();
+            if (byName.TryGetValue(name, out var m)) return m;
             for (Type t = type; t != null && m == null && t != typeof(MonoBehaviour); t = t.BaseType)
                 m = t.GetMethods(Any).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == 0);
-            return messages[(type, name)] = m;
+            return byName[name] = m;
         }
 
         internal static void Call(MonoBehaviour mb, string name)
@@ -278,7 +279,7 @@ namespace UnityEngine
         }
 
         // Calls the named method (any access, 0 or 1 parameter) on every MonoBehaviour of an active object.
-        internal static void Send(GameObject go, string name, object value, bool withValue)
+        internal static void Send(GameObject go, string name, object value)
         {
             if (!go.activeInHierarchy) return;
             foreach (var c in go.comps.ToList())

@@ -9,7 +9,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace UnityEngine
@@ -83,9 +82,11 @@ namespace UnityEngine
             if (templates.TryGetValue(path, out var go)) return go;
             string f = File(path, ".prefab");
             if (!System.IO.File.Exists(f)) return null;
-            using var doc = JsonDocument.Parse(System.IO.File.ReadAllText(f), new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip });
+            JsonElement doc;
+            try { doc = JsonDocument.Parse(System.IO.File.ReadAllText(f), new JsonDocumentOptions { AllowTrailingCommas = true }).RootElement; }
+            catch (JsonException x) { Debug.Log("Prefab " + path + ": bad JSON: " + x.Message); return null; }
             var pending = new List<(Component, JsonElement)>();
-            go = Build(doc.RootElement.Clone(), null, pending, path);
+            go = Build(doc, null, pending, path);
             templates[path] = go;
             foreach (var (c, json) in pending) SetFields(c, json, go, path);
             return go;
@@ -119,8 +120,8 @@ namespace UnityEngine
             if (types.TryGetValue(name, out var t)) return t;
             var all = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException x) { return x.Types.Where(y => y != null); } })
                 .Where(x => x.Name == name || x.FullName == name).ToList();
-            t = all.FirstOrDefault(x => typeof(Component).IsAssignableFrom(x)) ?? all.FirstOrDefault();
-            if (t == null) Debug.Log("Prefab " + asset + ": unknown component type " + name);
+            t = all.FirstOrDefault(x => typeof(Component).IsAssignableFrom(x) && !x.IsAbstract);
+            if (t == null) Debug.Log("Prefab " + asset + ": no component type " + name);
             else types[name] = t;
             return t;
         }

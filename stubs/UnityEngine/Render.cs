@@ -1,8 +1,6 @@
 // Stand-in for UnityEngine's rendering, animation and audio components, without pixels or sound: Canvas, Camera
 // (orthographic projection on a 1136x640 screen), Renderer/SpriteRenderer/MeshRenderer/TrailRenderer, Material,
 // ParticleSystem, Animation and Animator (plain state), AudioSource (remembers what it plays).
-using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
