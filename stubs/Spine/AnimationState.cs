@@ -14,17 +14,13 @@ namespace Spine
     {
         public string Name { get; }
         public EventData(string name) { Name = name; }
-        public override string ToString() { return Name; }
     }
 
     /// <summary>A keyed event met during playback; handlers read e.Data.Name.</summary>
     public class Event
     {
         public EventData Data { get; }
-        /// <summary>Time of the key in the animation, in seconds.</summary>
-        public float Time { get; }
-        public Event(float time, EventData data) { Time = time; Data = data; }
-        public override string ToString() { return Data.Name; }
+        public Event(EventData data) { Data = data; }
     }
 
     /// <summary>One animation playing on one track.</summary>
@@ -34,20 +30,15 @@ namespace Spine
         /// <summary>Name given to SetAnimation (the real runtime has Animation.Name; Spine.Animation is left out).</summary>
         public string AnimationName { get; internal set; }
         public bool Loop { get; set; }
-        public float TimeScale { get; set; } = 1f;
-        /// <summary>Animation time played so far, in seconds (keeps growing across loops).</summary>
-        public float TrackTime { get; internal set; }
 
         internal float LoopTime;    // time within the current loop
         internal bool Completed;    // a non-looping entry fired its Complete
-        public override string ToString() { return AnimationName; }
     }
 
-    /// <summary>The skeleton of a SkeletonAnimation: only skin and setup-pose calls, remembered for inspection.</summary>
+    /// <summary>The skeleton of a SkeletonAnimation: skins and the setup pose only change pixels, so the calls do nothing.</summary>
     public class Skeleton
     {
-        public string SkinName { get; private set; }
-        public void SetSkin(string skinName) { SkinName = skinName; }
+        public void SetSkin(string skinName) { }
         public void SetSlotsToSetupPose() { }
     }
 
@@ -77,13 +68,6 @@ namespace Spine
 
         public void ClearTracks() { _tracks.Clear(); }
 
-        /// <summary>The entry playing on that track, or null.</summary>
-        public TrackEntry GetCurrent(int trackIndex)
-        {
-            TrackEntry e;
-            return _tracks.TryGetValue(trackIndex, out e) ? e : null;
-        }
-
         private bool IsCurrent(TrackEntry e)
         {
             TrackEntry cur;
@@ -98,10 +82,9 @@ namespace Spine
             foreach (TrackEntry entry in new List<TrackEntry>(_tracks.Values))
             {
                 if (!IsCurrent(entry)) continue;
-                float dt = delta * TimeScale * entry.TimeScale;
+                float dt = delta * TimeScale;
                 if (dt <= 0f) continue;
-                if (entry.Completed) entry.TrackTime += dt;   // a finished one-shot holds its last pose
-                else Advance(entry, dt, timings);
+                if (!entry.Completed) Advance(entry, dt, timings);   // a finished one-shot holds its last pose
             }
         }
 
@@ -109,7 +92,6 @@ namespace Spine
         {
             float duration = Math.Max(timings.Duration(entry.AnimationName), 1e-4f);
             List<KeyValuePair<float, string>> keys = timings.Events(entry.AnimationName);
-            entry.TrackTime += dt;
             float from = entry.LoopTime, to = from + dt;
             for (int guard = 0; guard < 10000; guard++)
             {
@@ -137,7 +119,7 @@ namespace Spine
             {
                 float t = k.Key;
                 if (t < from || t > to || (!closed && t == to)) continue;
-                Event?.Invoke(entry, new Spine.Event(t, new EventData(k.Value)));
+                Event?.Invoke(entry, new Spine.Event(new EventData(k.Value)));
                 if (!IsCurrent(entry)) return false;
             }
             return true;

@@ -1,9 +1,7 @@
 // Stand-in for spine-unity (namespace Spine.Unity): the SkeletonAnimation and SkeletonGraphic components. Each owns a
 // Spine.AnimationState (`state`) and a Spine.Skeleton (`skeleton`), usable right after the object is created, and
-// advances the state in its own Update by Time.deltaTime (scaled game time) x state.TimeScale x entry.TimeScale.
+// advances the state in its own Update by Time.deltaTime (scaled game time) x state.TimeScale.
 // Nothing is drawn. Inactive or destroyed objects get no Update, hence no callbacks. Prefab fields (all optional):
-//   "AnimationName": "idle", "loop": true   animation set on track 0 when the state is made (as the inspector's
-//                                             starting animation); default none.
 //   "durations": "attack:0.5,idle:2"         seconds of animation time per animation name (',' or ';' between
 //                                             entries); an animation not listed lasts 1 s.
 //   "events": "attack:attack@0.5;ren-jijia:ren-jijia@0.5,other@0.8"
@@ -17,8 +15,6 @@ namespace Spine.Unity
     /// <summary>What SkeletonAnimation and SkeletonGraphic share.</summary>
     public abstract class SkeletonRenderer : MonoBehaviour
     {
-        public string AnimationName = "";
-        public bool loop;
         public string durations = "";
         public string events = "";
 
@@ -36,7 +32,6 @@ namespace Spine.Unity
             _state = new Spine.AnimationState { Owner = this };
             _skeleton = new Spine.Skeleton();
             _timings = new Spine.SkeletonTimings();
-            if (!string.IsNullOrEmpty(AnimationName)) _state.SetAnimation(0, AnimationName, loop);
         }
 
         void Update()

@@ -29,8 +29,6 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => Alive(this) ? name + " (" + GetType().FullName + ")" : "null";
 
-        public static Object Instantiate(Object original) => Prefab.Clone(original, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Prefab.Clone(original, (position, rotation));
         public static T Instantiate<T>(T original) where T : Object => (T)Prefab.Clone(original, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Prefab.Clone(original, (position, rotation));
 
@@ -169,7 +167,7 @@ namespace UnityEngine
         }
     }
 
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+    public enum SendMessageOptions { DontRequireReceiver = 1 }
 
     public class Component : Object
     {
@@ -177,10 +175,8 @@ namespace UnityEngine
         public Transform transform => gameObject?.transform;
         public string tag => gameObject.tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
-        public void SendMessageUpwards(string methodName) => gameObject.SendMessageUpwards(methodName);
     }
 
     public class Behaviour : Component

@@ -404,7 +404,6 @@ namespace UnityEngine
         static float _fixed = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get; internal set; }
-        public static float time => (float)now;
         public static float fixedDeltaTime { get => _fixed; set => _fixed = Math.Max(value, 0.0001f); }
         internal static void Reset() { now = 0; timeScale = 1f; _fixed = 0.02f; deltaTime = 0; }
     }
@@ -420,10 +419,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow
+        Escape = 27, J = 106, Delete = 127
     }
 
     public static class Input

@@ -20,7 +20,6 @@ namespace UnityEngine
         public override int GetHashCode() => HashCode.Combine(x, y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public override string ToString() => $"({x:F2}, {y:F2})";
     }
 
     public struct Vector3
@@ -62,7 +61,6 @@ namespace UnityEngine
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
         public override bool Equals(object o) => o is Vector3 v && v == this;
         public override int GetHashCode() => HashCode.Combine(x, y, z);
-        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 
     public struct Quaternion
@@ -119,7 +117,6 @@ namespace UnityEngine
                     Mathf.Repeat360((float)(az * 180 / Math.PI)));
             }
         }
-        public override string ToString() => $"({x:F1}, {y:F1}, {z:F1}, {w:F1})";
     }
 
     public struct Color
@@ -129,13 +126,12 @@ namespace UnityEngine
         public static Color red => new Color(1, 0, 0, 1);
         public static Color green => new Color(0, 1, 0, 1);
         public static Color white => new Color(1, 1, 1, 1);
-        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
     public struct Rect
     {
-        public float x, y, width, height;
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public float width, height;
+        public Rect(float width, float height) { this.width = width; this.height = height; }
     }
 
     public static class Mathf

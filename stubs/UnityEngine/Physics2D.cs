@@ -13,13 +13,12 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints2D
     {
-        None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7
+        None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezeAll = 7
     }
 
     public struct LayerMask
     {
         int m_Mask;
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
     }
@@ -29,8 +28,6 @@ namespace UnityEngine
         /// <summary>The collider hit, or null on a miss.</summary>
         public Collider2D collider { get; internal set; }
         public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public class Collider2D : Behaviour
@@ -288,7 +285,6 @@ namespace UnityEngine
                 {
                     best = t0;
                     hit.collider = s.col;
-                    hit.distance = t0;
                     hit.point = new Vector2(origin.x + dx * t0, origin.y + dy * t0);
                 }
             }

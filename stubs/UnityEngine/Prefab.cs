@@ -49,7 +49,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Rect rect => new Rect(0, 0, 100, 100);
+        public Rect rect => new Rect(100, 100);
     }
 
     public sealed class AudioClip : Object { }
@@ -167,7 +167,7 @@ namespace UnityEngine
                 if (t == typeof(Vector2)) return new Vector2(At(0, 0), At(1, 0));
                 if (t == typeof(Vector3)) return new Vector3(At(0, 0), At(1, 0), At(2, 0));
                 if (t == typeof(Color)) return new Color(At(0, 1), At(1, 1), At(2, 1), At(3, 1));
-                if (t == typeof(Rect)) return new Rect(At(0, 0), At(1, 0), At(2, 0), At(3, 0));
+                if (t == typeof(Rect)) return new Rect(At(2, 0), At(3, 0));
                 return Quaternion.Euler(At(0, 0), At(1, 0), At(2, 0));
             }
             if (v.ValueKind == JsonValueKind.Number && t.GetMethod("op_Implicit", new[] { typeof(int) }) is MethodInfo imp && imp.ReturnType == t)

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's rendering, animation and audio components, without pixels or sound: Canvas, Camera
 // (orthographic projection on a 1136x640 screen), Renderer/SpriteRenderer/MeshRenderer/TrailRenderer, Material,
-// ParticleSystem, Animation and Animator (plain state), AudioSource (remembers what it plays).
+// ParticleSystem, Animation (plays nothing), Animator (plain state), AudioSource (remembers what it plays).
 
 namespace UnityEngine
 {
@@ -73,15 +73,13 @@ namespace UnityEngine
         public void Play() { }
     }
 
-    // Legacy animation: remembers the clip playing.
+    // Legacy animation: clips only change pixels, so the calls do nothing (Play answers true, as for a known clip).
     public sealed class Animation : Behaviour
     {
-        string clip = "";
-        bool playing;
-        public bool Play() { playing = true; return true; }
-        public bool Play(string animation) { clip = animation; playing = true; return true; }
-        public void Stop() => playing = false;
-        public void Stop(string name) { if (name == clip) playing = false; }
+        public bool Play() { return true; }
+        public bool Play(string animation) { return true; }
+        public void Stop() { }
+        public void Stop(string name) { }
     }
 
     public struct AnimatorStateInfo

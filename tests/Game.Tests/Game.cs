@@ -21,6 +21,7 @@ static class Game
         Log = new StringWriter();
         Console.SetOut(Log);
         Engine.Boot(Path.Combine(AppContext.BaseDirectory, "Assets", "Resources"), file);
+        UnityEngine.Random.InitState(0);
     }
 
     public static void Load(string scene)
