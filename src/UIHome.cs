@@ -208,6 +208,7 @@ public class UIHome : UIBase
 
     public void onRankBtn()
     {
+        Singleton<UIManager>.Instance.OpenUI(EnumUIType.UIRankingList);
     }
 
     public void onRoleLevelBtn()
