@@ -1,0 +1,158 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using ObreFen;
+using UnityEngine;
+using Xunit;
+
+public class HomeTests
+{
+    const string Returning = "{\"FIRSTGAME\":1,\"Help\":1,\"Cartoon\":1}";
+
+    static void Home(EPlatfrom platform = EPlatfrom.Editor, string prefs = Returning)
+    {
+        Game.Boot(prefs);
+        Singleton<EntityMgr>.Instance.createPlayer();
+        Singleton<EntityMgr>.Instance.getPlayer()._ePlatfrom = platform;
+        Game.Load("Play");
+        Engine.Wait(0.5f);
+        Assert.True(Game.Open("UIHome/Panel"));
+    }
+
+    static object Sound(string field) => typeof(SoundMgr).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SoundMgr.Instance);
+    static bool MusicPlays => ((AudioSource)Sound("_bgm")).isPlaying;
+    static bool SoundPlays(string name) => ((Dictionary<string, AudioSource>)Sound("_sounds")).TryGetValue(name, out AudioSource s) && s.isPlaying;
+
+    [Fact]
+    public void HomeButtonsOpenTheirScreensAndStartClosesTheHome()
+    {
+        Home();
+        string[,] pairs = { { "TaskBtn", "UIAchievementTask" }, { "RankBtn", "UIRankingList" }, { "SettingBtn", "UISetting" },
+            { "StoreBtn", "UIStore" }, { "RoleSelectBtn", "UIRoleSelect" }, { "MapBtn", "UIMap" }, { "MechaBtn", "UIMecha" },
+            { "RoleLevelBtn", "UIRoleLevel" }, { "AboutBtn", "UIAbout" }, { "BigGiftBtn", "UIBigGift" }, { "TestBtn", "UIBigGift" },
+            { "ButtonFirstCharge", "UIFirstCharge" } };
+        for (int i = 0; i < pairs.GetLength(0); i++)
+        {
+            Game.Click("UIHome/Panel/" + pairs[i, 0]);
+            Engine.Wait(0.2f);
+            Assert.True(Game.Open(pairs[i, 1]) || Game.Log.ToString().Contains("UIPrefab/" + pairs[i, 1]), pairs[i, 0]);
+            UIManager.Instance.CloseUI((EnumUIType)System.Enum.Parse(typeof(EnumUIType), pairs[i, 1]));
+            Assert.True(Game.Open("UIHome"));
+        }
+        Game.Click("UIHome/Panel/StartBtn");
+        Assert.False(Game.Open("UIHome"));
+        Assert.True(Game.Open("UIBlessing") || Game.Log.ToString().Contains("UIPrefab/UIBlessing"));
+        Game.NoExceptions();
+    }
+
+    [Fact]
+    public void IdleTipEscapeDialogAndDeleteKeyWorkOnlyWhileTheHomeIsAlone()
+    {
+        Home();
+        Engine.Wait(5.1f);
+        Assert.True(Game.Open("UIHome/Panel/Tip"));
+        Game.Click("UIHome/Panel/SettingBtn");
+        Assert.False(Game.Open("UIHome/Panel/Tip"));
+        Engine.Wait(6);
+        Assert.False(Game.Open("UIHome/Panel/Tip"));
+        Engine.Key(KeyCode.Delete);
+        Engine.Key(KeyCode.Escape);
+        Assert.False(Game.Open("UIWindow"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Help"));
+        Game.Click("UISetting/ImageBg/CloseBtn");
+
+        Engine.Wait(4);
+        Assert.False(Game.Open("UIHome/Panel/Tip"));
+        Engine.Key(KeyCode.Escape);
+        Assert.Contains("确定要退出游戏吗？", Engine.Show("UIWindow"));
+        Assert.False(Game.Open("UIHome/Panel/Tip"));
+        Engine.Key(KeyCode.Escape);
+        Game.Click("UIWindow/Panel/CancelBtn");
+        Assert.False(Game.Open("UIWindow"));
+        Assert.True(Game.Open("UIHome/Panel"));
+        Assert.False(Engine.QuitRequested);
+
+        Engine.Key(KeyCode.Escape);
+        Game.Click("UIWindow/Panel/YesBtn");
+        Assert.True(Engine.QuitRequested);
+        Assert.False(Game.Open("UIWindow"));
+
+        Engine.Key(KeyCode.Delete);
+        Assert.Equal(0, PlayerPrefs.GetInt("Help"));
+        Game.NoExceptions();
+    }
+
+    [Fact]
+    public void SettingsSwitchMusicAndSoundsAndKeepThemAfterARestart()
+    {
+        Home();
+        Assert.True(MusicPlays);
+        Game.Click("UIHome/Panel/SettingBtn");
+        Assert.False(Game.Open("UISetting/ImageBg/Tex_Music/Switch/Off"));
+        Game.Click("UISetting/ImageBg/Tex_Music/Switch");
+        Game.Click("UISetting/ImageBg/Tex_Sound/Switch");
+        Assert.False(MusicPlays);
+        Game.Click("UISetting/ImageBg/CloseBtn");
+        Assert.False(SoundPlays("ui_close"));
+        Assert.False(SoundPlays("ui_click"));
+
+        Game.Boot(File.ReadAllText((string)typeof(PlayerPrefs).GetField("file", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)));
+        Singleton<EntityMgr>.Instance.createPlayer();
+        Game.Load("Play");
+        Engine.Wait(0.5f);
+        Assert.False(MusicPlays);
+        Game.Click("UIHome/Panel/SettingBtn");
+        Assert.True(Game.Open("UISetting/ImageBg/Tex_Music/Switch/Off"));
+        Assert.True(Game.Open("UISetting/ImageBg/Tex_Sound/Switch/Off"));
+        Game.Click("UISetting/ImageBg/Tex_Music/Switch/Off");
+        Assert.True(MusicPlays);
+        Assert.False(SoundPlays("ui_click"));
+        Game.Click("UISetting/ImageBg/Tex_Sound/Switch/Off");
+        Assert.True(SoundPlays("ui_click"));
+        Assert.False(Game.Open("UISetting/ImageBg/Tex_Sound/Switch/Off"));
+        Assert.Equal(1, PlayerPrefs.GetInt("ISSOUNDON"));
+        Game.NoExceptions();
+    }
+
+    [Fact]
+    public void AboutAndMoreGamesFollowThePlatform()
+    {
+        Home();
+        Assert.False(Game.Open("UIHome/Panel/MoreGameBtn"));
+        Game.Click("UIHome/Panel/AboutBtn");
+        string about = Engine.Show("UIAbout");
+        Assert.Contains("游戏名称:   蓝猫奇幻历险记", about);
+        Assert.DoesNotContain("版本号", about);
+        Game.Click("UIAbout/ImageBg/CloseBtn");
+        Assert.False(Game.Open("UIAbout"));
+
+        Home(EPlatfrom.EPlatfrom_Andorid_ChinaTelecom);
+        Game.Click("UIHome/Panel/MoreGameBtn");
+        Assert.Contains("SDKMgr.MoreGame", Game.Log.ToString());
+        Game.Click("UIHome/Panel/AboutBtn");
+        Assert.Contains("版本号:   1.0", Engine.Show("UIAbout"));
+        Game.NoExceptions();
+    }
+
+    [Fact]
+    public void BuySuccessShowsItsTextAndClosesOnItsButton()
+    {
+        Home();
+        UIManager.Instance.OpenUI(EnumUIType.UIBuySuc);
+        Engine.Wait(0.1f);
+        Assert.Contains("购买成功!", Engine.Show("UIBuySuc"));
+        Game.Click("UIBuySuc/Panel/CloseBtn");
+        Assert.False(Game.Open("UIBuySuc"));
+        Game.NoExceptions();
+    }
+
+    [Fact]
+    public void FirstChargeEventHidesTheHomeButton()
+    {
+        Home();
+        Assert.True(Game.Open("UIHome/Panel/ButtonFirstCharge"));
+        NotificationCenter.Get().PostDispatchEvent((uint)EventEnumEx.PlayerFeatureData_Update);
+        Assert.False(Game.Open("UIHome/Panel/ButtonFirstCharge"));
+        Game.NoExceptions();
+    }
+}
