@@ -111,7 +111,7 @@ public class UIBlessing : UIBase
 
         int nJewel = Singleton<EntityMgr>.Instance.getPlayer().m_nGameJewelCount;
 
-        if (nJewel > 10)
+        if (nJewel >= 10)
         {
             Singleton<EntityMgr>.Instance.getPlayer().SetGameJewelCount(-10);
 
