@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Events (UnityEvent, UnityAction, persistent listeners), UnityEngine.UI (Graphic, Text,
-// Image, Selectable, Button, Toggle) and UnityEngine.EventSystems (EventSystem, pointer data, EventTrigger, drag handlers).
+// Image, Selectable, Button, Toggle, ToggleGroup) and UnityEngine.EventSystems (EventSystem, pointer data, EventTrigger, drag handlers).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -130,17 +130,30 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] bool m_IsOn;
 
-        // Setting a new value fires onValueChanged (not while the object is a prefab asset).
+        public ToggleGroup group;
+
+        // Setting a new value fires onValueChanged (not while the object is a prefab asset). In a group, turning one on
+        // turns the others off first; the last one on stays on unless the group allows switching off.
         public bool isOn
         {
             get => m_IsOn;
             set
             {
                 if (m_IsOn == value) return;
+                bool live = gameObject != null && gameObject.inScene;
+                var others = live && group != null ? Engine.ActiveComponents<Toggle>().Where(t => t != this && t.group == group && t.m_IsOn).ToList() : new List<Toggle>();
+                if (!value && live && group != null && !group.allowSwitchOff && others.Count == 0) return;
                 m_IsOn = value;
-                if (gameObject != null && gameObject.inScene) onValueChanged.Invoke(value);
+                if (!live) return;
+                if (value) foreach (var t in others) t.isOn = false;
+                onValueChanged.Invoke(value);
             }
         }
+    }
+
+    public class ToggleGroup : MonoBehaviour
+    {
+        public bool allowSwitchOff;
     }
 }
 

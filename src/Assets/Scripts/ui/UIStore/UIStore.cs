@@ -323,8 +323,8 @@ public class UIStore : UIBase
                     break;
                 }
             }
-            ResetGoldsData();
             m_ToggleType = 2;
+            ResetGoldsData();
             m_nSkidToggle.isOn = false;
             m_nPropToggle.isOn = false;
             m_nGoldToggle.isOn = true;
@@ -382,10 +382,10 @@ public class UIStore : UIBase
     {
         //解锁数量
         int nUnLockCount = 0;
-        int count = JsonConfigManager.Instance.roleInfo().Count;
+        int count = JsonConfigManager.Instance.skidsInfo().Count;
         for (int i = 0; i < count; i++)
         {
-            int nLocked = EntityMgr.Instance.getPlayer().GetGameRoleLocked(i, 0);
+            int nLocked = EntityMgr.Instance.getPlayer().GetSkidsLocked(i, 0);
             if (nLocked == 1) //解锁
                 nUnLockCount++;
         }
