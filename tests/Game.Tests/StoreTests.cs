@@ -180,8 +180,8 @@ public class StoreTests
     [Fact]
     public void BigGiftsListPricesHotMarksAndOwnedGiftsAndPayOnlyWhenPaid()
     {
-        Home(",\"BigGiftLocked4\":1");
-        Game.Click("UIHome/Panel/BigGiftBtn");
+        Store(",\"BigGiftLocked4\":1");
+        Game.Click("UIStore/ImageBg/BigGiftBtn");
         Engine.Wait(0.1f);
         Assert.Equal("超值礼包", Txt(Gifts + "6/Name"));
         Assert.Equal("现价：29元", Txt(Gifts + "0/NewPrice"));
@@ -203,6 +203,7 @@ public class StoreTests
         Paid(() => Game.Click(Gifts + "2/ButtonBuy"));
         Assert.Equal(20000, P.m_nGameGoldCount);
         Assert.Equal(500, P.m_nGameJewelCount);
+        Assert.Equal("20000", Txt("UIStore/ImageBg/Top/TitalImage/AddGold/TextCount"));
         Game.NoExceptions();
     }
 
