@@ -50,6 +50,7 @@ public class StoreTests
         Assert.Equal(1, P.GetSkidsLocked(1));
         Assert.Equal(1, P.GetUsedSkidID());
         Assert.Equal("使用中", Txt(Use + "/Text"));
+        Assert.True(Game.Open("UIBuySuc"));
         Game.Click(Use);
         Assert.Equal(500, P.m_nGameGoldCount);
 
