@@ -7,11 +7,9 @@ using Xunit;
 
 public class HomeTests
 {
-    const string Returning = "{\"FIRSTGAME\":1,\"Help\":1,\"Cartoon\":1}";
-
-    static void Home(EPlatfrom platform = EPlatfrom.Editor, string prefs = Returning)
+    static void Home(EPlatfrom platform = EPlatfrom.Editor, string prefs = "")
     {
-        Game.Boot(prefs);
+        Game.Boot("{\"FIRSTGAME\":1,\"Help\":1,\"Cartoon\":1" + prefs + "}");
         Singleton<EntityMgr>.Instance.createPlayer();
         Singleton<EntityMgr>.Instance.getPlayer()._ePlatfrom = platform;
         Game.Load("Play");
@@ -115,7 +113,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void AboutAndMoreGamesFollowThePlatform()
+    public void AboutMoreGamesAndFirstChargeButtonFollowThePlatformAndTheSave()
     {
         Home();
         Assert.False(Game.Open("UIHome/Panel/MoreGameBtn"));
@@ -126,7 +124,8 @@ public class HomeTests
         Game.Click("UIAbout/ImageBg/CloseBtn");
         Assert.False(Game.Open("UIAbout"));
 
-        Home(EPlatfrom.EPlatfrom_Andorid_ChinaTelecom);
+        Home(EPlatfrom.EPlatfrom_Andorid_ChinaTelecom, ",\"FirstCharge\":1");
+        Assert.False(Game.Open("UIHome/Panel/ButtonFirstCharge"));
         Game.Click("UIHome/Panel/MoreGameBtn");
         Assert.Contains("SDKMgr.MoreGame", Game.Log.ToString());
         Game.Click("UIHome/Panel/AboutBtn");
@@ -135,24 +134,18 @@ public class HomeTests
     }
 
     [Fact]
-    public void BuySuccessShowsItsTextAndClosesOnItsButton()
+    public void BuySuccessOpensAfterAGoldPurchaseAndClosesOnItsButton()
     {
-        Home();
-        UIManager.Instance.OpenUI(EnumUIType.UIBuySuc);
+        Home(prefs: ",\"GameGoldData\":2500");
+        Game.Click("UIHome/Panel/StoreBtn");
+        Engine.Wait(0.5f);
+        Game.Click("UIStore/ImageBg/Left/Goods/SkidsMaskImage/PanelMove/Skids/1");
+        Game.Click("UIStore/ImageBg/Right/UseBtn");
         Engine.Wait(0.1f);
         Assert.Contains("购买成功!", Engine.Show("UIBuySuc"));
         Game.Click("UIBuySuc/Panel/CloseBtn");
         Assert.False(Game.Open("UIBuySuc"));
-        Game.NoExceptions();
-    }
-
-    [Fact]
-    public void FirstChargeEventHidesTheHomeButton()
-    {
-        Home();
-        Assert.True(Game.Open("UIHome/Panel/ButtonFirstCharge"));
-        NotificationCenter.Get().PostDispatchEvent((uint)EventEnumEx.PlayerFeatureData_Update);
-        Assert.False(Game.Open("UIHome/Panel/ButtonFirstCharge"));
+        Assert.True(Game.Open("UIStore"));
         Game.NoExceptions();
     }
 }
