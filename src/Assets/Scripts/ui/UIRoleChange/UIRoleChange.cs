@@ -23,6 +23,7 @@ public class UIRoleChange : UIBase
 
 	private List<int> m_RolesSkinPriceItem = new List<int>();
 	private List<string> m_SkinInfoItem = new List<string>();
+	private List<string> m_RoleImageItem = new List<string>();
 
 	private int m_RoleCount = 0;
 	private int m_nCurrSkinCount = 0;
@@ -65,6 +66,7 @@ public class UIRoleChange : UIBase
 		m_RoleSelectListItem.Clear();
 		m_RolesSkinPriceItem.Clear();
 		m_SkinInfoItem.Clear();
+		m_RoleImageItem.Clear();
 
 		ObreFen.Singleton<UIManager>.Instance.ClearParams();
 		InitUI();
@@ -208,6 +210,7 @@ public class UIRoleChange : UIBase
 
 				string info = m_JsonRoleSkinInfo[i]["info"].ToString();
 				m_SkinInfoItem.Add(info);
+				m_RoleImageItem.Add(m_JsonRoleSkinInfo[i]["roleimage"].ToString());
 
 				m_nCurrSkinCount++;
 
@@ -259,7 +262,7 @@ public class UIRoleChange : UIBase
 		string info = m_SkinInfoItem[type].ToString();
 		m_nSkinInfo.text = "效果：" + info;
 
-		string headImage = m_JsonRoleSkinInfo[type]["roleimage"].ToString();
+		string headImage = m_RoleImageItem[type];
 		Sprite sprite = new Sprite();
 
 		sprite = Resources.Load(headImage, sprite.GetType()) as Sprite;
@@ -329,11 +332,11 @@ public class UIRoleChange : UIBase
 
 		}
 		m_PanelMoveRectTransform.localPosition = new Vector3(m_PanelMoveRectTransform.localPosition.x,
-			  m_PanelMoveRectTransform.localPosition.y + m_CurrSelect * 150, 0);
+			  m_CurrSelect * 106, 0);
 	}
 	public void RoleSelectInfo()
 	{
-		Singleton<UIManager>.Instance.OpenUI(EnumUIType.UIRoleInfo, GetUIType(), m_CurrSelect, 0);
+		Singleton<UIManager>.Instance.OpenUI(EnumUIType.UIRoleInfo, GetUIType(), m_nInRoleID, 0);
 	}
 
 	public void InToGoldStore()
