@@ -46,6 +46,8 @@ public class RoleTests
         Assert.Equal("2000", T(RS + "Top/TitalImage/AddGold/TextCount"));
         Assert.False(Game.Open(RS + LIST + "1/Lock"));
         Assert.Equal("使用中", T(RS + "Right/UseBtn/Text"));
+        Assert.Equal("购买成功!", T("UIBuySuc/Panel/Content"));
+        Press("UIBuySuc/Panel/CloseBtn");
 
         Press(RS + LIST + "3", RS + "Right/UseBtn");
         Assert.Equal("钻石不足！", T(WIN + "Content"));
@@ -134,6 +136,7 @@ public class RoleTests
         Assert.Equal(1, P.GetGameMechaLocked(1));
         Assert.Equal(1, P.GetUsedMechaID());
         Assert.Equal("1000", T(ME + "Top/TitalImage/AddGold/TextCount"));
+        Press("UIBuySuc/Panel/CloseBtn");
 
         for (int id = 2; id <= 4; id++)
         {
@@ -141,6 +144,7 @@ public class RoleTests
             Assert.Contains("SDKMgr.Pay(" + (id + 4) + "): unpaid", Game.Log.ToString());
             Assert.Equal(0, P.GetGameMechaLocked(id));
             Assert.Equal("购买", T(ME + "Right/UseBtn/Text"));
+            Assert.False(Game.Open("UIBuySuc"));
         }
         Assert.Equal(1, P.GetUsedMechaID());
         SDKMgr.TestAnswerPaid = true;
