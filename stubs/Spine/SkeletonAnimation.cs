@@ -7,6 +7,8 @@
 //   "events": "attack:attack@0.5;ren-jijia:ren-jijia@0.5,other@0.8"
 //                                             keyed events per animation: ';' between animations, ',' between keys,
 //                                             each key "eventName@seconds" of animation time (0..duration). Default none.
+//   "_animationName", "loop"                  the animation set on track 0 when the object wakes (the inspector's
+//                                             starting animation), as spine-unity's Initialize does.
 using System;
 using UnityEngine;
 
@@ -17,6 +19,8 @@ namespace Spine.Unity
     {
         public string durations = "";
         public string events = "";
+        [SerializeField] protected string _animationName = "";
+        public bool loop;
 
         [NonSerialized] private Spine.AnimationState _state;
         [NonSerialized] private Spine.Skeleton _skeleton;
@@ -32,6 +36,11 @@ namespace Spine.Unity
             _state = new Spine.AnimationState { Owner = this };
             _skeleton = new Spine.Skeleton();
             _timings = new Spine.SkeletonTimings();
+        }
+
+        void Awake()
+        {
+            if (!string.IsNullOrEmpty(_animationName)) state.SetAnimation(0, _animationName, loop);
         }
 
         void Update()

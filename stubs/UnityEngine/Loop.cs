@@ -135,7 +135,7 @@ namespace UnityEngine
             MonoBehaviour target = null;
             foreach (var mb in ActiveComponents<MonoBehaviour>())
                 if (mb.enabled && (mb is IBeginDragHandler || mb is IDragHandler || mb is IEndDragHandler)) target = mb;
-            const int moves = 8;
+            int moves = Math.Max(8, (int)(Math.Sqrt((x2 - x1) * (x2 - x1) + (y2 - y1) * (y2 - y1)) / 8));   // 8 px a frame: a long drag is a long press
             Press(a, TouchPhase.Began, EventType.MouseDown, 1);
             Frame();
             for (int i = 1; i <= moves; i++)

@@ -968,9 +968,9 @@ public class PlayerController : EventNode
         yield return new WaitForSeconds(0);
         if (_state != PlayerState.PlayerState_Fall && _state != PlayerState.PlayerState_Falling && _rotationNum > 0)
         {
-            _countRotateTime = -(_rotationNum - 1);
             LevelController.Instance._rotateNum ++;//旋转圈数计算-----
             setRotateState(true);//旋转描述状态-----1008
+            _countRotateTime = -(_rotationNum - 1);
 
             if (_boardId == BoardType.BoardType_zaji)
             {

@@ -679,7 +679,7 @@ public class UIPlay : UIBase
         if(_tipImgState == state)
             return;
         
-        if(state == TipImgState.TipImgState_none){
+        if(state == TipImgState.TipImgState_none || state == TipImgState.TipImgState_low){
             _TipsImg.gameObject.SetActive(false);
             CameraFollowTarget.Instance.StopBossShake();
             SoundMgr.Instance.SoundStop("xiuluowang_run");

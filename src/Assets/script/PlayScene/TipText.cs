@@ -47,7 +47,7 @@ public class TipText : MonoBehaviour {
         _propType = skill;
 
         string imageUrl = string.Empty;
-        if (_tipsType == TipsType.TipsType_item)
+        if (_tipsType == TipsType.TipsType_prop)
         {
             JsonData data = JsonConfigManager.Instance.playProp();
             imageUrl = data[(int)skill]["tipImg"].ToString();

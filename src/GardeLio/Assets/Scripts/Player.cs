@@ -527,7 +527,7 @@ public class Player
 
     public void SetRoleDaoDanCount(int value)
     {
-        int _value = GetRoleDaoDanCount(0);
+        int _value = GetRoleDaoDanCount(10);
         int _result = _value + value;
         PlayerPrefs.SetInt("DaoDanCount", _result);
         PlayerPrefs.Save();
@@ -537,14 +537,14 @@ public class Player
     {
         int data = 0;
 
-        data = PlayerPrefs.GetInt("DaoDanCount", 0);
+        data = PlayerPrefs.GetInt("DaoDanCount", defaultValue);
 
         return data;
     }
 
     public void SetRoleHuoLiYuanZhuCount(int value)
     {
-        int _value = GetRoleHuoLiYuanZhuCount(0);
+        int _value = GetRoleHuoLiYuanZhuCount(10);
         int _result = _value + value;
         PlayerPrefs.SetInt("HuoLiYuanZhuCount", _result);
         PlayerPrefs.Save();
@@ -554,7 +554,7 @@ public class Player
     {
         int data = 0;
 
-        data = PlayerPrefs.GetInt("HuoLiYuanZhuCount", 0);
+        data = PlayerPrefs.GetInt("HuoLiYuanZhuCount", defaultValue);
 
         return data;
     }
