@@ -4,6 +4,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static PlayerState;
+using static PropSkill;
 
 // The run: scene Play started as UIBlessing starts it (Player.m_nGameReStart), played with taps, drags and the HUD.
 public class RunTests
@@ -31,16 +33,13 @@ public class RunTests
     }
 
     // Moves a map object (a hinder, a band, a vent) in front of the player.
-    static Hinder Ahead(string floorPath, float dx = 4)
-    {
-        Transform t = Lc._mapObj.transform.Find("floor_pool/" + floorPath);
-        t.position = Pc.transform.position + new Vector3(dx, 0, 0);
-        return t.GetComponent<Hinder>();
-    }
+    static void Ahead(string floorPath, float dx = 4) =>
+        Lc._mapObj.transform.Find("floor_pool/" + floorPath).position = Pc.transform.position + new Vector3(dx, 0, 0);
 
     static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
     static bool On(string path) => GameObject.Find(path) != null;
     static float Vx => Pc.GetComponent<Rigidbody2D>().velocity.x;
+    static TipText Tip => GameObject.Find("UIPlay/Tips").GetComponentInChildren<TipText>();
 
     static void Until(Func<bool> done, float seconds = 6)
     {
@@ -60,7 +59,7 @@ public class RunTests
         var pc = Run();
         Assert.Equal(GameState.Play, GameManager.Instance.m_State);
         Engine.Wait(2.5f);
-        Assert.Equal(PlayerState.PlayerState_Run, pc._state);
+        Assert.Equal(PlayerState_Run, pc._state);
         Assert.True(pc._isGround);
         Assert.InRange(Vx, 34.9f, 35.1f);
         Assert.InRange(Lc._distance, 80, 100);
@@ -93,17 +92,17 @@ public class RunTests
     {
         var pc = Run();
         Engine.Tap(568, 320);
-        Assert.Equal(PlayerState.PlayerState_Jump, pc._state);
-        Until(() => pc._state == PlayerState.PlayerState_Jumping);
+        Assert.Equal(PlayerState_Jump, pc._state);
+        Until(() => pc._state == PlayerState_Jumping);
         Engine.Tap(568, 320);
-        Assert.Equal(PlayerState.PlayerState_Jumping, pc._state);
-        Until(() => pc._state == PlayerState.PlayerState_Run);
+        Assert.Equal(PlayerState_Jumping, pc._state);
+        Until(() => pc._state == PlayerState_Run);
         Assert.False(pc._isRotateState);
 
         Engine.Drag(100, 320, 900, 320);
         Until(() => pc._isRotateState);
         Assert.Equal(35 + 24.5f, pc._playerSpeedX, 1);
-        Assert.Equal(2, (int)GameObject.Find("UIPlay/Tips").GetComponentInChildren<TipText>()._propType);
+        Assert.Equal(2, (int)Tip._propType);
         Assert.Equal("3s", Text("UIPlay/RotateTime/Time"));
         Engine.Wait(3.5f);
         Assert.True(pc._isRotateState);
@@ -119,16 +118,16 @@ public class RunTests
         Assert.False(On("UIPlay/TipsImg"));
         int bossDis = Lc._BossCtr._PlayerAndBossDis;
         Ahead("floor1/hinders/hinder1");
-        Until(() => pc._state == PlayerState.PlayerState_Fall, 1);
+        Until(() => pc._state == PlayerState_Fall, 1);
         Assert.Equal(bossDis - 10, Lc._BossCtr._PlayerAndBossDis);
-        Until(() => pc._state == PlayerState.PlayerState_Falling, 1);
+        Until(() => pc._state == PlayerState_Falling, 1);
         Until(() => Vx == 0 && pc._isGround, 2);
         Until(() => On("UIPlay/TipsImg"), 2);
         Engine.Tap(568, 320);
-        Assert.Equal(PlayerState.PlayerState_Falling, pc._state);
+        Assert.Equal(PlayerState_Falling, pc._state);
         Engine.Tap(568, 320);
-        Assert.Equal(PlayerState.PlayerState_Climbs, pc._state);
-        Until(() => pc._state == PlayerState.PlayerState_Run, 2);
+        Assert.Equal(PlayerState_Climbs, pc._state);
+        Until(() => pc._state == PlayerState_Run, 2);
         Game.NoExceptions();
     }
 
@@ -139,12 +138,12 @@ public class RunTests
         Ahead("floor2/hinders/band");
         Engine.Wait(0.3f);
         Assert.True(On("Player/fire"));
-        Assert.Equal(PlayerState.PlayerState_Run, pc._state);
+        Assert.Equal(PlayerState_Run, pc._state);
         var vent = Lc._mapObj.transform.Find("floor_pool/floor1/hinders/vent").GetComponent<Collider2D>();
         Until(() => !vent.enabled, 3);
         Until(() => vent.enabled, 3);
         Ahead("floor1/hinders/vent");
-        Until(() => pc._state == PlayerState.PlayerState_Fall, 1);
+        Until(() => pc._state == PlayerState_Fall, 1);
 
         pc = Run(",\"GameMapData\":2");
         Ahead("floor2/hinders/band", 8);
@@ -181,16 +180,16 @@ public class RunTests
     {
         var pc = Run();
         Put("prop_chizhi", 4);
-        Until(() => Lc.getPropSkill() == PropSkill.PropSkill_chizhi, 1);
+        Until(() => Lc.getPropSkill() == PropSkill_chizhi, 1);
         Engine.Wait(0.2f);
         Assert.Equal("Textures/Play/prop_5", GameObject.Find("UIPlay/PropTime/Image").GetComponent<Image>().sprite.name);
         Assert.Equal("3s", Text("UIPlay/PropTime/Time"));
-        Assert.Equal("Textures/Play/piaozi_prop_5", GameObject.Find("UIPlay/Tips").GetComponentInChildren<TipText>()._image.sprite.name);
+        Assert.Equal("Textures/Play/piaozi_prop_5", Tip._image.sprite.name);
         Assert.Equal(35 - 3.5f, pc._playerSpeedX);
         Engine.Wait(3.6f);
-        Assert.Equal(PropSkill.PropSkill_chizhi, Lc.getPropSkill());
+        Assert.Equal(PropSkill_chizhi, Lc.getPropSkill());
         Engine.Wait(0.3f);
-        Assert.Equal(PropSkill.PropSkill_None, Lc.getPropSkill());
+        Assert.Equal(PropSkill_None, Lc.getPropSkill());
         Assert.Equal(35, pc._playerSpeedX);
         Game.NoExceptions();
     }
@@ -202,21 +201,21 @@ public class RunTests
         Put("prop_zhimang", 4);
         Until(() => On("UIPlay/Zhimang"), 1);
         Put("prop_wenluan", 4);
-        Until(() => Lc.getPropSkill() == PropSkill.PropSkill_wenluan, 1);
+        Until(() => Lc.getPropSkill() == PropSkill_wenluan, 1);
         Assert.False(On("UIPlay/Zhimang"));
         Put("prop_jinbi", 4);
         Put("prop_xinpian", 6);
         Put("prop_chongci", 8);
         Engine.Wait(0.5f);
         Assert.Equal(0, Lc._golds + Lc._chips);
-        Until(() => Lc.getPropSkill() == PropSkill.PropSkill_None, 4);
+        Until(() => Lc.getPropSkill() == PropSkill_None, 4);
         Put("prop_chongci", 4);
-        Until(() => Lc.getPropSkill() == PropSkill.PropSkill_Dash, 1);
+        Until(() => Lc.getPropSkill() == PropSkill_Dash, 1);
         Put("prop_chizhi", 4);
         Ahead("floor1/hinders/hinder1", 8);
         Engine.Wait(0.5f);
-        Assert.Equal(PlayerState.PlayerState_Run, pc._state);
-        Assert.Equal(PropSkill.PropSkill_Dash, Lc.getPropSkill());
+        Assert.Equal(PlayerState_Run, pc._state);
+        Assert.Equal(PropSkill_Dash, Lc.getPropSkill());
         Assert.Equal(35 + 10.5f, pc._playerSpeedX);
         Game.NoExceptions();
     }
@@ -239,9 +238,9 @@ public class RunTests
         Ahead("floor1/hinders/hinder1", 6);
         Engine.Wait(0.4f);
         Assert.Equal(gold + 6, Lc._golds);
-        Assert.Equal(PlayerState.PlayerState_Run, pc._state);
+        Assert.Equal(PlayerState_Run, pc._state);
         Engine.Tap(568, 320);
-        Assert.Equal(PlayerState.PlayerState_Jump, pc._state);
+        Assert.Equal(PlayerState_Jump, pc._state);
         Until(() => !pc.getIsMecha(), 8);
         Assert.True(On("Player/Role0(Clone)") && On("UIPlay/common/CallBtn"));
         Game.NoExceptions();
@@ -269,10 +268,10 @@ public class RunTests
         Assert.Equal("x10", Text("UIPlay/common/MissileBtn/Num"));
         Assert.Equal("x10", Text("UIPlay/AttackBtn/Num"));
         Game.Click("UIPlay/common/SpringBtn");
-        Assert.Equal(PropSkill.PropSkill_None, Lc.getPropSkill());
+        Assert.Equal(PropSkill_None, Lc.getPropSkill());
         Save.SetPropDashCount(1);
         Game.Click("UIPlay/common/SpringBtn");
-        Assert.Equal(PropSkill.PropSkill_Dash, Lc.getPropSkill());
+        Assert.Equal(PropSkill_Dash, Lc.getPropSkill());
         Assert.Equal(0, PlayerPrefs.GetInt("PropDashData"));
 
         Game.Click("UIPlay/common/MissileBtn");
