@@ -90,7 +90,7 @@ public class StoreTests
         Assert.False(GameObject.Find(Tabs + "Skid").GetComponent<Toggle>().isOn);
         Assert.False(Game.Open(Skids + "0"));
         Game.Click(Use);
-        Assert.Equal(5, P.GetRoleDaoDanCount(0));
+        Assert.Equal(15, P.GetRoleDaoDanCount(0));
         Assert.Equal(2500, P.m_nGameGoldCount);
 
         Game.Click(Props + "3");
