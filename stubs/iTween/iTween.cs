@@ -55,14 +55,13 @@ public class iTween : MonoBehaviour
     public static void RotateBy(GameObject target, Hashtable args) { Add(target, Kind.RotateBy, args, "amount"); }
     public static void FadeTo(GameObject target, Hashtable args) { Add(target, Kind.FadeTo, args, null); }
 
-    /// <summary>Called every frame: moves the object one step toward position as iTween does, by Mathf.SmoothDamp from
-    /// rest with a smooth time of 5 % of time (iTween's updateTimePercentage); all the way when that is 0.</summary>
+    /// <summary>Called every frame: moves the object one step toward position, closing the gap exponentially with a
+    /// time constant of 5 % of time, so that it arrives well within time; all the way when time &lt;= 0.</summary>
     public static void MoveUpdate(GameObject target, Vector3 position, float time)
     {
         if (target == null) return;
         Transform t = target.transform;
-        float x = time <= 0f ? 0f : Time.deltaTime * 2f / (time * 0.05f);
-        float k = time <= 0f ? 1f : 1f - (1f + x) / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+        float k = time <= 0f ? 1f : 1f - (float)Math.Exp(-Time.deltaTime / (time * 0.05f));
         t.position = t.position + (position - t.position) * k;
     }
 
