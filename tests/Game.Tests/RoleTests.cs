@@ -51,19 +51,24 @@ public class RoleTests
 
         Press(RS + LIST + "3", RS + "Right/UseBtn");
         Assert.Equal("钻石不足！", T(WIN + "Content"));
-        Press(WIN + "CancelBtn", RS + LIST + "2", RS + "Right/UseBtn");
+        Press(WIN + "YesBtn");
+        Assert.Contains("水晶", T("UIStore/ImageBg/Right/Title"));
+        Press("UIStore/ImageBg/CloseBtn", RS + LIST + "2", RS + "Right/UseBtn");
         Assert.Equal("金币不足！", T(WIN + "Content"));
         Press(WIN + "CancelBtn");
+        Assert.False(Game.Open("UIStore"));
+        Press(RS + "Right/UseBtn", WIN + "YesBtn");
+        Assert.Contains("金币", T("UIStore/ImageBg/Right/Title"));
         Assert.Equal(0, P.GetGameRoleLocked(2) + P.GetGameRoleLocked(3));
         Assert.Equal(2050, P.m_nGameGoldCount + P.m_nGameJewelCount);
 
+        Press("UIStore/ImageBg/Left/Goods/GoldsMaskImage/PanelMove/Golds/6", "UIStore/ImageBg/Right/UseBtn", "UIStore/ImageBg/CloseBtn");
+        Assert.Equal(P.m_nGameGoldCount.ToString(), T(RS + "Top/TitalImage/AddGold/TextCount"));
+        Assert.Equal(P.m_nGameJewelCount.ToString(), T(RS + "Top/TitalImage/AddJewel/TextCount"));
+        Assert.NotEqual(2000, P.m_nGameGoldCount);
+
         Press(RS + LIST + "0", RS + "Right/UseBtn");
         Assert.Equal(0, PlayerPrefs.GetInt("ROLEIDDATA", -1));
-        Assert.Equal(2000, P.m_nGameGoldCount);
-
-        P.SetGameJewelCount(100);
-        NotificationCenter.Get().PostDispatchEvent(1u);
-        Assert.Equal("150", T(RS + "Top/TitalImage/AddJewel/TextCount"));
         Game.NoExceptions();
     }
 
@@ -161,6 +166,8 @@ public class RoleTests
         Home("\"GameGoldData\":100");
         Press("UIHome/Panel/MechaBtn", ME + LIST + "1", ME + "Right/UseBtn");
         Assert.Equal("金币不足！", T(WIN + "Content"));
+        Press(WIN + "YesBtn");
+        Assert.Contains("金币", T("UIStore/ImageBg/Right/Title"));
         Assert.Equal(0, P.GetGameMechaLocked(1));
         Assert.Equal(100, P.m_nGameGoldCount);
         Game.NoExceptions();
@@ -188,6 +195,7 @@ public class RoleTests
         Press(WIN + "YesBtn");
         Assert.Equal(calls + 1, Game.Log.ToString().Split("onYesCallBack").Length);
         Assert.True(Game.Open("UIUpMecha"));
+        Assert.True(Game.Open("UIStore"));
         Assert.Equal(3, P.GetMechaLevel(0));
         Press(UP + "CloseBtn", ME + LIST + "2", ME + "Right/UpBtn");
         Assert.Equal("Textures/Common/common_anniu_zuanshi", Sprite(UP + "OKBtn/Icon"));

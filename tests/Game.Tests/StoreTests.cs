@@ -102,7 +102,7 @@ public class StoreTests
         Assert.Equal("子弹上限：12发 >> 14发", Txt(Right + "Info"));
         Game.Click(Use);
         Assert.Equal("金币不足！", Txt("UIWindow/Panel/Content"));
-        Game.Click("UIWindow/Panel/YesBtn");
+        Game.Click("UIWindow/Panel/CancelBtn");
 
         Game.Click(Tabs + "Gold");
         Assert.Equal("30蓝水晶", Txt(Right + "Title"));

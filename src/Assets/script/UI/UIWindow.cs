@@ -13,6 +13,7 @@ public class UIWindow : UIBase
     public Text _content;
 
     private string m_nCallFunUI;
+    private int m_nCode;
 
     void OnEnable()
     {
@@ -46,26 +47,28 @@ public class UIWindow : UIBase
         }
 
         m_nCallFunUI = param[0];
+        m_nCode = GetCode(param[1]);
         if (_content != null)
         {
             _content.text = GetMessage(param[1]);
         }
     }
 
-    string GetMessage(string code)
+    // 提示编号：数字，或 UIMecha 传来的 EnumWindowType 名字；都不是时为 -1
+    int GetCode(string code)
     {
         int n;
-        if (!int.TryParse(code, out n))
+        EnumWindowType type;
+        if (int.TryParse(code, out n))
         {
-            EnumWindowType type;
-            if (!Enum.TryParse(code, out type))
-            {
-                return code;
-            }
-            n = (int)type;
+            return n;
         }
+        return Enum.TryParse(code, out type) ? (int)type : -1;
+    }
 
-        switch (n)
+    string GetMessage(string code)
+    {
+        switch (GetCode(code))
         {
             case (int)operationWindow.onCancel:
                 return "确定要退出游戏吗？";
@@ -84,6 +87,11 @@ public class UIWindow : UIBase
     {
         SingletonMono<SoundMgr>.Instance.SoundPlay("ui_click", false, 1f);
         Close("onYesCallBack");
+        // 金币 / 钻石不足：确定后去商店的金币（1）/ 钻石（2）页
+        if (m_nCode == (int)EnumWindowType.GOLD_NOT_ENOUGH || m_nCode == (int)EnumWindowType.JEWEL_NOT_ENOUGH)
+        {
+            Singleton<UIManager>.Instance.OpenUI(EnumUIType.UIStore, m_nCallFunUI, 0, 1, m_nCode == (int)EnumWindowType.GOLD_NOT_ENOUGH ? 1 : 2);
+        }
     }
 
     public void onCancelBtn()
