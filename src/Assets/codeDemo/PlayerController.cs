@@ -206,17 +206,8 @@ public class PlayerController : EventNode
     public void onRevive()
     {
         _skZhaozi.state.ClearTracks();
-        _skZhaozi.state.Complete += delegate (TrackEntry trackEntry)
-        {
-            if (trackEntry.TrackIndex == 2)
-            { 
-                _skZhaozi.gameObject.SetActive(false);
-                GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.None;
-                GetComponent<Rigidbody2D>().AddForce(Vector2.right * _playerSpeedX * 10);
-                LevelController.Instance.setPropSkill(PropSkill.PropSkill_Dash);
-                CameraFollowTarget.Instance.SoftSnowChange(3);
-            }
-        };
+        _skZhaozi.state.Complete -= _skZhaozi_state_Complete;
+        _skZhaozi.state.Complete += _skZhaozi_state_Complete;
         SoundMgr.Instance.SoundPlay("role_getAlive", false);
         _skZhaozi.state.SetAnimation(2, "xiaoshi", false);
         GetComponent<Rigidbody2D>().simulated = true;

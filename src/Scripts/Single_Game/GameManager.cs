@@ -86,7 +86,8 @@ public class GameManager : SingletonMono<GameManager>
                 InputMgr.Instance.CanTab = true;
                 m_nPlayerObj.gameObject.SetActive(true);
                 m_nTuLangObj.gameObject.SetActive(true);
-                LevelController.Instance.onStartGame();
+                if (!Singleton<GameModel>.Instance.IsPuase)
+                    LevelController.Instance.onStartGame();
 
                 m_nBossObj.gameObject.SetActive(true);
 
@@ -94,6 +95,7 @@ public class GameManager : SingletonMono<GameManager>
             case GameState.Puase:
                 Singleton<UIManager>.Instance.OpenUI(EnumUIType.UIPuase);
                 InputMgr.Instance.CanTab = false;
+                Singleton<GameModel>.Instance.IsPuase = true;
                 break;
             case GameState.Over:
                 break;
