@@ -55,13 +55,13 @@ public class iTween : MonoBehaviour
     public static void RotateBy(GameObject target, Hashtable args) { Add(target, Kind.RotateBy, args, "amount"); }
     public static void FadeTo(GameObject target, Hashtable args) { Add(target, Kind.FadeTo, args, null); }
 
-    /// <summary>Called every frame: moves the object one step toward position, covering the fraction
-    /// Time.deltaTime / time of the remaining distance (all of it when time &lt;= deltaTime).</summary>
+    /// <summary>Called every frame: moves the object one step toward position, closing the gap exponentially with a
+    /// time constant of 5 % of time, so that it arrives well within time; all the way when time &lt;= 0.</summary>
     public static void MoveUpdate(GameObject target, Vector3 position, float time)
     {
         if (target == null) return;
         Transform t = target.transform;
-        float k = time <= 0f ? 1f : Mathf.Clamp01(Time.deltaTime / time);
+        float k = time <= 0f ? 1f : 1f - (float)Math.Exp(-Time.deltaTime / (time * 0.05f));
         t.position = t.position + (position - t.position) * k;
     }
 
