@@ -38,14 +38,18 @@ public class EnemyTests
         return until();
     }
 
-    // Jumps and taps the target in the air, which InputMgr takes as "aim at it".
-    static void Aim(GameObject target)
+    // Jumps and taps the target in the air, which InputMgr takes as "aim at it" (again if a spider or bullet got there first).
+    static void Aim(GameObject target, bool aimed = false)
     {
-        Ride(() => Level._playerCtr._state == PlayerState.PlayerState_Run && Level._playerCtr._isGround);
-        Engine.Tap(568, 320);
-        Engine.Wait(0.2f);
-        Vector3 s = Camera.main.WorldToScreenPoint(target.transform.position);
-        Engine.Tap(s.x, s.y);
+        for (int i = 0; i < 5 && !aimed; i++)
+        {
+            Ride(() => Level._playerCtr._state == PlayerState.PlayerState_Run && Level._playerCtr._isGround);
+            Engine.Tap(568, 320);
+            Engine.Wait(0.2f);
+            Vector3 s = Camera.main.WorldToScreenPoint(target.transform.position);
+            Engine.Tap(s.x, s.y);
+            aimed = GameModel.Instance.IsAttackState || Level._hitTuLang > 0;
+        }
     }
 
     static void Shoot(GameObject target, Func<bool> done)
@@ -60,13 +64,11 @@ public class EnemyTests
     }
 
     [Fact]
-    public void CoyoteAttacksWithSpidersAndIsShotDownOnce()
+    public void CoyoteArrivesIsAimedAtAndShotDownOnce()
     {
         Run();
         TuLang coyote = TuLang.Instance;
-        bool spider = false;
-        Ride(() => (spider |= GameObject.Find("tuLangSpider") != null) && Level._playerCtr._state == PlayerState.PlayerState_Run);
-        Assert.True(coyote._shootTarget.activeSelf);
+        Ride(() => coyote._countX == 0 && coyote._shootTarget.activeSelf && Level._playerCtr._state == PlayerState.PlayerState_Run);
 
         Aim(coyote._skObj.gameObject);
         Assert.True(GameModel.Instance.IsAttackState);
@@ -139,24 +141,25 @@ public class EnemyTests
     }
 
     [Fact]
-    public void BossCatchesTheRiderAndThePaidReviveIsRefused()
+    public void CoyoteSendsSpidersAndLeavesThenTheBossCatchesTheRiderAndThePaidReviveIsRefused()
     {
         Run();
         TuLang coyote = TuLang.Instance;
+        bool spider = false;
         Ride(() => coyote._shootTarget.activeSelf);
-        Ride(() => coyote._countX == 1000);
+        Ride(() => (spider |= GameObject.Find("tuLangSpider") != null) && coyote._countX == 1000);
         Assert.Equal(0, Level._hitTuLang);
         Assert.True(Level._chips > 0);
         bool warned = false;
-        Assert.True(Until(() => (warned |= Game.Open("UIPlay/TipsImg")) && Game.Open("UIRevive")));
-        Assert.Equal(PlayerState.PlayerState_Die, Level._playerCtr._state);
-        Assert.True(Game.Open("UIRevive"));
+        Assert.True(Until(() => (warned |= Game.Open("UIPlay/TipsImg")) && Level._playerCtr._state == PlayerState.PlayerState_Die));
+        Assert.False(Game.Open("UIRevive"));
+        Assert.True(Until(() => Game.Open("UIRevive"), 120));
         Assert.True(Level._playerCtr._skZhaozi.gameObject.activeSelf);
 
         Game.Click("UIRevive/GlodBtn");
         Assert.Contains("SDKMgr.Pay(19): unpaid", Game.Log.ToString());
         Assert.Equal(0, Level._nReviveNum);
-        Assert.Equal(PlayerState.PlayerState_Die, Level._playerCtr._state);
+        Assert.True(Level.m_nStopGame);
         Engine.Wait(3.5f);
         Assert.True(Game.Open("UISettlement"));
         Game.NoExceptions();
