@@ -73,7 +73,7 @@ public class UIAchievementTask : ObreFen.UIBase {
 		_achievementTeskCount = m_JsonAchievementTesk.Count;
 
 		_selectPage = 0;
-		_maxPage = (_achievementTeskCount / 8) + 1;
+		_maxPage = (_achievementTeskCount + 7) / 8;
 
 		_isFace.Clear ();
 		_isActorComp.Clear ();
@@ -482,21 +482,21 @@ public class UIAchievementTask : ObreFen.UIBase {
 		Debug.Log (obj.name);
 		int index = int.Parse(obj.name);
 		//改值
-		Achieve (type, sortid);
+		Achieve (type, sortid, index);
 		ObreFen.Singleton<EntityMgr>.Instance.getPlayer().SetIsGetChengjiu (type, sortid, 2);
 		ObreFen.Singleton<EntityMgr>.Instance.getPlayer().SetAchieverLevel (type, sortid, 1);
 
 		InitItemData ();
 		RefreshItemPos ();
 	}
-	void Achieve(int type, int sortid){
+	void Achieve(int type, int sortid, int index){
 		int lv = ObreFen.Singleton<EntityMgr>.Instance.getPlayer().GetAchieverLevel(type, sortid);
 		int lvIndex = lv;
 		if (lv == 0) {
 		} else {
 			lvIndex = lvIndex - 1;
 		}
-		string achievementlist = m_JsonAchievementTesk [sortid] ["achieve"].ToString ();
+		string achievementlist = m_JsonAchievementTesk [index] ["achieve"].ToString ();
 		string[] achievementStr = achievementlist.Split ('/');
 		string achievementn = achievementStr [lvIndex];
 		string[] achievement = achievementn.Split ('|');

@@ -470,7 +470,7 @@ public class UITaskSettlement : UIBase
         m_nLevelUp.GetComponent<Text>().text = "恭喜你升级到 " + level + " 级";
         m_TextTitle.text = "恭喜你获得：";
 
-        Singleton<EntityMgr>.Instance.getPlayer().SetGameJewelCount(m_AwardGoldCount);
+        Singleton<EntityMgr>.Instance.getPlayer().SetGameGoldCount(m_AwardGoldCount);
         Singleton<EntityMgr>.Instance.getPlayer().SetPropDashCount(m_AwardCount[0]);
 
         NotificationCenter.Get().PostDispatchEvent((uint)NotifyID.UPDATA_CURRENCY);
