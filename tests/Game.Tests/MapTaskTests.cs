@@ -80,6 +80,7 @@ public class MapTaskTests
         Assert.Equal("3000", Text("UIMap/ImageBg/UseBtn/Price/Txt_Price"));
 
         Game.Click("UIMap/ImageBg/UseBtn");
+        Assert.True(Game.Open("UIBuySuc"));
         Assert.Equal(500, P.m_nGameGoldCount);
         Assert.Equal(1, P.GetGameMapLocked(1));
         Assert.Equal(1, P.GetGameMapID(0));
