@@ -233,7 +233,13 @@ public class MapTaskTests
         Game.Click("UIWindow/Panel/CancelBtn");
 
         Game.Click("UIRankingList/ImageBg/Top/TitalImage/AddJewel");
-        Assert.Equal(new[] { "UIRankingList", "0", "1", "2" }, UIManager.Instance.GetParamsList());
+        Engine.Wait(0.5f);
+        Assert.True(GameObject.Find("UIStore/ImageBg/Left/GoodsIcon/Gold").GetComponent<Toggle>().isOn);
+        Assert.Equal("30蓝水晶", Text("UIStore/ImageBg/Right/Title"));
+        Game.Click("UIStore/ImageBg/CloseBtn");
+        Game.Click("UIRankingList/ImageBg/Top/TitalImage/AddGold");
+        Engine.Wait(0.5f);
+        Assert.Equal("2500金币", Text("UIStore/ImageBg/Right/Title"));
         Game.NoExceptions();
     }
 
