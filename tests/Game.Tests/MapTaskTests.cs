@@ -186,7 +186,7 @@ public class MapTaskTests
         Engine.Wait(1.1f);
         Assert.Equal("遭遇紊乱5次", Text(Cards + "74/back/info"));
         Game.Click(Cards + "74/back/Button");
-        Assert.Equal(2, P.GetRoleDaoDanCount(0));
+        Assert.Equal(12, P.GetRoleDaoDanCount(10));
         Assert.Equal(100, P.m_nGameGoldCount);
         Assert.Equal(0, P.m_nGameJewelCount);
         Assert.Equal(2, P.GetAchieverLevel(9, 0));
