@@ -33,13 +33,13 @@ public class HomeTests
         {
             Game.Click("UIHome/Panel/" + pairs[i, 0]);
             Engine.Wait(0.2f);
-            Assert.True(Game.Open(pairs[i, 1]) || Game.Log.ToString().Contains("UIPrefab/" + pairs[i, 1]), pairs[i, 0]);
+            Assert.True(Game.Open(pairs[i, 1]), pairs[i, 0]);
             UIManager.Instance.CloseUI((EnumUIType)System.Enum.Parse(typeof(EnumUIType), pairs[i, 1]));
             Assert.True(Game.Open("UIHome"));
         }
         Game.Click("UIHome/Panel/StartBtn");
         Assert.False(Game.Open("UIHome"));
-        Assert.True(Game.Open("UIBlessing") || Game.Log.ToString().Contains("UIPrefab/UIBlessing"));
+        Assert.True(Game.Open("UIBlessing"));
         Game.NoExceptions();
     }
 
