@@ -8,15 +8,6 @@ public class EnemyTests
     static LevelController Level => LevelController.Instance;
     static Player Save => EntityMgr.Instance.getPlayer();
 
-    // A run started as UIBlessing starts it (Help=1, restart flag set).
-    static void Run(string prefs = "")
-    {
-        Game.Boot("{\"FIRSTGAME\":1,\"Cartoon\":1,\"Help\":1" + prefs + "}");
-        EntityMgr.Instance.createPlayer();
-        Save.m_nGameReStart = true;
-        Game.Load("Play");
-    }
-
     // Plays the rider until the condition holds: jumps when an obstacle is ahead, double-taps to get up after a crash.
     static void Ride(Func<bool> until, int frames = 5000)
     {
@@ -66,7 +57,7 @@ public class EnemyTests
     [Fact]
     public void CoyoteArrivesIsAimedAtAndShotDownOnce()
     {
-        Run();
+        Game.Run();
         TuLang coyote = TuLang.Instance;
         Ride(() => coyote._countX == 0 && coyote._shootTarget.activeSelf && Level._playerCtr._state == PlayerState.PlayerState_Run);
 
@@ -89,7 +80,7 @@ public class EnemyTests
     [Fact]
     public void TruckIsTappedShootsBackAndIsShotDownForGoldAndScore()
     {
-        Run();
+        Game.Run();
         Ride(() => Level.m_nYunShuCheList.Count > 0 && Level._distance > 640 && Level._playerCtr._state == PlayerState.PlayerState_Run);
         Yunshuche truck = Level.m_nYunShuCheList[0].GetComponent<Yunshuche>();
         Assert.Equal("smallyunshuche", truck.name);
@@ -121,7 +112,7 @@ public class EnemyTests
     [Fact]
     public void MissileDestroysTheTruckAndFireSupportTheAimedCoyote()
     {
-        Run(",\"DaoDanCount\":3,\"HuoLiYuanZhuCount\":3");
+        Game.Run("\"DaoDanCount\":3,\"HuoLiYuanZhuCount\":3");
         Ride(() => Level.m_nYunShuCheList.Count > 0 && Level._distance > 640);
         Game.Click("UIPlay/common/MissileBtn");
         Assert.NotNull(GameObject.Find("zhuizongdan"));
@@ -143,7 +134,7 @@ public class EnemyTests
     [Fact]
     public void CoyoteSendsSpidersAndLeavesThenTheBossCatchesTheRiderAndThePaidReviveIsRefused()
     {
-        Run();
+        Game.Run();
         TuLang coyote = TuLang.Instance;
         bool spider = false;
         Ride(() => coyote._shootTarget.activeSelf);
@@ -168,7 +159,7 @@ public class EnemyTests
     [Fact]
     public void BaDouIsRevivedOnceForFree()
     {
-        Run(",\"ROLEIDDATA\":4");
+        Game.Run("\"ROLEIDDATA\":4");
         Assert.True(Until(() => Level._playerCtr._state == PlayerState.PlayerState_Die));
         Engine.Wait(3);
         Assert.False(Game.Open("UIRevive"));
@@ -180,7 +171,7 @@ public class EnemyTests
     [Fact]
     public void SettlementAddsTheBonusesSavesAndGoesHome()
     {
-        Run(",\"ROLESKIDDATA\":9,\"GameGoldData\":50,\"GameHiScore\":5");
+        Game.Run("\"ROLESKIDDATA\":9,\"GameGoldData\":50,\"GameHiScore\":5");
         Save._blessingType = BlessingType.BlessingType_DoubleScore;
         Save.m_nSwitchType[2] = 1;
         Save.m_nTaskListType = new[] { true, true, true };
@@ -214,7 +205,7 @@ public class EnemyTests
     [Fact]
     public void PauseFreezesTheRunAndResumeGivesNoSecondBlessingDash()
     {
-        Run();
+        Game.Run();
         Save._blessingType = BlessingType.BlessingType_AddSpeed;
         Engine.Wait(0.5f);
         Assert.Equal(PropSkill.PropSkill_Dash, Level.getPropSkill());

@@ -4,19 +4,10 @@ using Xunit;
 
 public class FrameworkTests
 {
-    static void Home()
-    {
-        Game.Boot("{\"FIRSTGAME\":1,\"Help\":1,\"Cartoon\":1}");
-        Singleton<EntityMgr>.Instance.createPlayer();
-        Game.Load("Play");
-        Engine.Wait(0.5f);
-        Assert.True(Game.Open("UIHome"));
-    }
-
     [Fact]
     public void ScreensKeepTheirParamsAsStringsUntilTheNextOpen()
     {
-        Home();
+        Game.Home();
         UIManager ui = UIManager.Instance;
         ui.OpenUI(EnumUIType.UIWindow, EnumUIType.UIHome, 2, 1);
         GameObject window = GameObject.Find("UIWindow");
@@ -38,7 +29,7 @@ public class FrameworkTests
     [Fact]
     public void OpeningAloneClosesTheOthersAndReleasesTheirListeners()
     {
-        Home();
+        Game.Home();
         UIManager.Instance.OpenUICloseOthers(EnumUIType.UIWindow, EnumUIType.UIHome, 1, 1);
         Assert.False(Game.Open("UIHome"));
         Assert.True(Game.Open("UIWindow/Panel/Content"));

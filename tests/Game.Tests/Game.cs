@@ -30,6 +30,29 @@ static class Game
         Engine.Frame();
     }
 
+    // A returning player's save (plus the given prefs keys) in scene Play: the home screen, or the run when UIBlessing's
+    // restart flag is set. setup runs on the Player before the scene loads.
+    static void Play(string prefs, Action<Player> setup)
+    {
+        Boot("{\"FIRSTGAME\":1,\"Help\":1,\"Cartoon\":1" + (prefs == "" ? "" : "," + prefs) + "}");
+        ObreFen.Singleton<EntityMgr>.Instance.createPlayer();
+        setup?.Invoke(Player);
+        Load("Play");
+    }
+
+    public static void Home(string prefs = "", Action<Player> setup = null)
+    {
+        Play(prefs, setup);
+        Engine.Wait(0.5f);
+        Assert.True(Open("UIHome/Panel"));
+    }
+
+    public static void Run(string prefs = "") => Play(prefs, p => p.m_nGameReStart = true);
+
+    public static Player Player => ObreFen.Singleton<EntityMgr>.Instance.getPlayer();
+
+    public static string Text(string path) => GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+
     public static bool Open(string path) => GameObject.Find(path) != null;
 
     public static void Click(string path) => Assert.True(Engine.Click(path), "nothing to press at " + path);

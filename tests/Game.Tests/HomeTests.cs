@@ -7,16 +7,6 @@ using Xunit;
 
 public class HomeTests
 {
-    static void Home(EPlatfrom platform = EPlatfrom.Editor, string prefs = "")
-    {
-        Game.Boot("{\"FIRSTGAME\":1,\"Help\":1,\"Cartoon\":1" + prefs + "}");
-        Singleton<EntityMgr>.Instance.createPlayer();
-        Singleton<EntityMgr>.Instance.getPlayer()._ePlatfrom = platform;
-        Game.Load("Play");
-        Engine.Wait(0.5f);
-        Assert.True(Game.Open("UIHome/Panel"));
-    }
-
     static object Sound(string field) => typeof(SoundMgr).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SoundMgr.Instance);
     static bool MusicPlays => ((AudioSource)Sound("_bgm")).isPlaying;
     static bool SoundPlays(string name) => ((Dictionary<string, AudioSource>)Sound("_sounds")).TryGetValue(name, out AudioSource s) && s.isPlaying;
@@ -24,7 +14,7 @@ public class HomeTests
     [Fact]
     public void HomeButtonsOpenTheirScreensAndStartClosesTheHome()
     {
-        Home();
+        Game.Home();
         string[,] pairs = { { "TaskBtn", "UIAchievementTask" }, { "RankBtn", "UIRankingList" }, { "SettingBtn", "UISetting" },
             { "StoreBtn", "UIStore" }, { "RoleSelectBtn", "UIRoleSelect" }, { "MapBtn", "UIMap" }, { "MechaBtn", "UIMecha" },
             { "RoleLevelBtn", "UIRoleLevel" }, { "AboutBtn", "UIAbout" }, { "BigGiftBtn", "UIBigGift" }, { "TestBtn", "UIBigGift" },
@@ -46,7 +36,7 @@ public class HomeTests
     [Fact]
     public void IdleTipEscapeDialogAndDeleteKeyWorkOnlyWhileTheHomeIsAlone()
     {
-        Home();
+        Game.Home();
         Engine.Wait(5.1f);
         Assert.True(Game.Open("UIHome/Panel/Tip"));
         Game.Click("UIHome/Panel/SettingBtn");
@@ -83,7 +73,7 @@ public class HomeTests
     [Fact]
     public void SettingsSwitchMusicAndSoundsAndKeepThemAfterARestart()
     {
-        Home();
+        Game.Home();
         Assert.True(MusicPlays);
         Game.Click("UIHome/Panel/SettingBtn");
         Assert.False(Game.Open("UISetting/ImageBg/Tex_Music/Switch/Off"));
@@ -115,7 +105,7 @@ public class HomeTests
     [Fact]
     public void AboutMoreGamesAndFirstChargeButtonFollowThePlatformAndTheSave()
     {
-        Home();
+        Game.Home();
         Assert.False(Game.Open("UIHome/Panel/MoreGameBtn"));
         Game.Click("UIHome/Panel/AboutBtn");
         string about = Engine.Show("UIAbout");
@@ -124,7 +114,7 @@ public class HomeTests
         Game.Click("UIAbout/ImageBg/CloseBtn");
         Assert.False(Game.Open("UIAbout"));
 
-        Home(EPlatfrom.EPlatfrom_Andorid_ChinaTelecom, ",\"FirstCharge\":1");
+        Game.Home("\"FirstCharge\":1", p => p._ePlatfrom = EPlatfrom.EPlatfrom_Andorid_ChinaTelecom);
         Assert.False(Game.Open("UIHome/Panel/ButtonFirstCharge"));
         Game.Click("UIHome/Panel/MoreGameBtn");
         Assert.Contains("SDKMgr.MoreGame", Game.Log.ToString());
@@ -136,7 +126,7 @@ public class HomeTests
     [Fact]
     public void BuySuccessOpensAfterAGoldPurchaseAndClosesOnItsButton()
     {
-        Home(prefs: ",\"GameGoldData\":2500");
+        Game.Home("\"GameGoldData\":2500");
         Game.Click("UIHome/Panel/StoreBtn");
         Engine.Wait(0.5f);
         Game.Click("UIStore/ImageBg/Left/Goods/SkidsMaskImage/PanelMove/Skids/1");

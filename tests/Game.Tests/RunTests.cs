@@ -17,10 +17,7 @@ public class RunTests
 
     static PlayerController Run(string prefs = "")
     {
-        Game.Boot("{\"FIRSTGAME\":1,\"Help\":1,\"Cartoon\":1" + prefs + "}");
-        Singleton<EntityMgr>.Instance.createPlayer();
-        Save.m_nGameReStart = true;
-        Game.Load("Play");
+        Game.Run(prefs);
         Engine.Wait(0.5f);
         return Pc;
     }
@@ -36,7 +33,6 @@ public class RunTests
     static void Ahead(string floorPath, float dx = 4) =>
         Lc._mapObj.transform.Find("floor_pool/" + floorPath).position = Pc.transform.position + new Vector3(dx, 0, 0);
 
-    static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
     static bool On(string path) => GameObject.Find(path) != null;
     static float Vx => Pc.GetComponent<Rigidbody2D>().velocity.x;
     static TipText Tip => GameObject.Find("UIPlay/Tips").GetComponentInChildren<TipText>();
@@ -63,8 +59,8 @@ public class RunTests
         Assert.True(pc._isGround);
         Assert.InRange(Vx, 34.9f, 35.1f);
         Assert.InRange(Lc._distance, 80, 100);
-        Assert.Equal(Lc._distance + "米", Text("UIPlay/DisText"));
-        Assert.Equal("得分: " + Lc._distance, Text("UIPlay/ScoreNum"));
+        Assert.Equal(Lc._distance + "米", Game.Text("UIPlay/DisText"));
+        Assert.Equal("得分: " + Lc._distance, Game.Text("UIPlay/ScoreNum"));
         Game.NoExceptions();
     }
 
@@ -103,7 +99,7 @@ public class RunTests
         Until(() => pc._isRotateState);
         Assert.Equal(35 + 24.5f, pc._playerSpeedX, 1);
         Assert.Equal(2, (int)Tip._propType);
-        Assert.Equal("3s", Text("UIPlay/RotateTime/Time"));
+        Assert.Equal("3s", Game.Text("UIPlay/RotateTime/Time"));
         Engine.Wait(3.5f);
         Assert.True(pc._isRotateState);
         Until(() => !pc._isRotateState, 1);
@@ -134,7 +130,7 @@ public class RunTests
     [Fact]
     public void LavaBurnsAFiringVentFellsAndQuicksandSlowsUntilLeft()
     {
-        var pc = Run(",\"GameMapData\":1");
+        var pc = Run("\"GameMapData\":1");
         Ahead("floor2/hinders/band");
         Engine.Wait(0.3f);
         Assert.True(On("Player/fire"));
@@ -145,7 +141,7 @@ public class RunTests
         Ahead("floor1/hinders/vent");
         Until(() => pc._state == PlayerState_Fall, 1);
 
-        pc = Run(",\"GameMapData\":2");
+        pc = Run("\"GameMapData\":2");
         Ahead("floor2/hinders/band", 8);
         Engine.Wait(0.4f);
         Assert.Equal(0.3f, pc._ReduceSpeedScalse);
@@ -161,7 +157,7 @@ public class RunTests
         Run();
         Put("prop_jinbi", 4);
         Engine.Wait(0.3f);
-        Assert.Equal("1", Text("UIPlay/GoldNum"));
+        Assert.Equal("1", Game.Text("UIPlay/GoldNum"));
         Put("prop_shuangbei", 4);
         Engine.Wait(0.3f);
         Put("prop_jinbi", 4);
@@ -171,7 +167,7 @@ public class RunTests
         Engine.Wait(0.3f);
         Put("prop_jinbi", 12, 8);
         Engine.Wait(1);
-        Assert.Equal("4", Text("UIPlay/GoldNum"));
+        Assert.Equal("4", Game.Text("UIPlay/GoldNum"));
         Game.NoExceptions();
     }
 
@@ -183,7 +179,7 @@ public class RunTests
         Until(() => Lc.getPropSkill() == PropSkill_chizhi, 1);
         Engine.Wait(0.2f);
         Assert.Equal("Textures/Play/prop_5", GameObject.Find("UIPlay/PropTime/Image").GetComponent<Image>().sprite.name);
-        Assert.Equal("3s", Text("UIPlay/PropTime/Time"));
+        Assert.Equal("3s", Game.Text("UIPlay/PropTime/Time"));
         Assert.Equal("Textures/Play/piaozi_prop_5", Tip._image.sprite.name);
         Assert.Equal(35 - 3.5f, pc._playerSpeedX);
         Engine.Wait(3.6f);
@@ -223,7 +219,7 @@ public class RunTests
     [Fact]
     public void TenChipsFillTheCallBarAndTheMechaSmashesHindersForGoldUntilItsTimeEnds()
     {
-        var pc = Run(",\"MechaData\":1,\"MechaLevelData 1\":2");
+        var pc = Run("\"MechaData\":1,\"MechaLevelData 1\":2");
         Put("prop_xinpian", 4, 0.8f);
         Engine.Wait(0.3f);
         Assert.Equal(0.1f, GameObject.Find("UIPlay/common/CallBtn/CallImg").GetComponent<Image>().fillAmount, 3);
@@ -233,7 +229,7 @@ public class RunTests
         Game.Click("UIPlay/common/CallBtn");
         Assert.True(pc.getIsMecha());
         Until(() => On("Player/Mecha1(Clone)") && !On("Player/Role0(Clone)"), 1);
-        Assert.Equal("6S", Text("UIPlay/common/CallText"));
+        Assert.Equal("6S", Game.Text("UIPlay/common/CallText"));
         int gold = Lc._golds;
         Ahead("floor1/hinders/hinder1", 6);
         Engine.Wait(0.4f);
@@ -249,7 +245,7 @@ public class RunTests
     [Fact]
     public void TheScoreOddsOfTheMechaMultiplyDistanceAndItsGoldOddsTheCoins()
     {
-        Run(",\"MechaData\":4");
+        Run("\"MechaData\":4");
         TenChips();
         Game.Click("UIPlay/common/CallBtn");
         int score = Lc._score, dis = Lc._distance;
@@ -265,8 +261,8 @@ public class RunTests
     public void TheHudButtonsSpendTheirStockDefendAndPause()
     {
         Run();
-        Assert.Equal("x10", Text("UIPlay/common/MissileBtn/Num"));
-        Assert.Equal("x10", Text("UIPlay/AttackBtn/Num"));
+        Assert.Equal("x10", Game.Text("UIPlay/common/MissileBtn/Num"));
+        Assert.Equal("x10", Game.Text("UIPlay/AttackBtn/Num"));
         Game.Click("UIPlay/common/SpringBtn");
         Assert.Equal(PropSkill_None, Lc.getPropSkill());
         Save.SetPropDashCount(1);
@@ -275,7 +271,7 @@ public class RunTests
         Assert.Equal(0, PlayerPrefs.GetInt("PropDashData"));
 
         Game.Click("UIPlay/common/MissileBtn");
-        Assert.Equal("x9", Text("UIPlay/common/MissileBtn/Num"));
+        Assert.Equal("x9", Game.Text("UIPlay/common/MissileBtn/Num"));
         Assert.NotNull(GameObject.Find("zhuizongdan"));
         Game.Click("UIPlay/AttackBtn");
         Game.Click("UIPlay/AttackBtn");
@@ -316,7 +312,7 @@ public class RunTests
         Assert.True(stone);
         Engine.Wait(0.6f);
         Assert.False(stone);
-        Assert.Contains("0/10", Text("UIPlay/Task/Text"));
+        Assert.Contains("0/10", Game.Text("UIPlay/Task/Text"));
         Game.NoExceptions();
     }
 }
