@@ -26,6 +26,10 @@ while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
         case "click":
             if (w.Length < 2 || !Engine.Click(w[1])) Console.WriteLine("no button or toggle at " + (w.Length < 2 ? "" : w[1]));
             break;
+        case "hold":
+            if (w.Length < 3) Console.WriteLine("hold PATH SECONDS");
+            else if (!Engine.Click(w[1], F(2))) Console.WriteLine("no button or toggle at " + w[1]);
+            break;
         case "key":
             if (w.Length > 1 && Enum.TryParse(w[1], true, out KeyCode key)) Engine.Key(key);
             else Console.WriteLine("unknown key");
@@ -45,7 +49,7 @@ while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
         case "quit":
             return;
         default:
-            Console.WriteLine("commands: click PATH, key KEYCODE, tap [X Y], drag X1 Y1 X2 Y2, wait SECONDS, show [PATH], quit");
+            Console.WriteLine("commands: click PATH, hold PATH SECONDS, key KEYCODE, tap [X Y], drag X1 Y1 X2 Y2, wait SECONDS, show [PATH], quit");
             break;
     }
 }

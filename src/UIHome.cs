@@ -208,6 +208,8 @@ public class UIHome : UIBase
 
     public void onRankBtn()
     {
+        HideTip();
+
         Singleton<UIManager>.Instance.OpenUI(EnumUIType.UIRankingList);
     }
 

@@ -92,7 +92,8 @@ namespace UnityEngine
             for (int i = 0; i < n; i++) Frame();
         }
 
-        public static bool Click(string path)
+        /// <summary>Presses the Button, Toggle or EventTrigger at path and releases it after 'seconds' of frames (one frame by default).</summary>
+        public static bool Click(string path, float seconds = 1 / 60f)
         {
             var go = GameObject.Find(path);
             if (go == null) return false;
@@ -107,7 +108,7 @@ namespace UnityEngine
                 if (button != null && button.enabled && button.interactable) button.onClick.Invoke();
                 if (toggle != null && toggle.enabled && toggle.interactable) toggle.isOn = !toggle.isOn;
             });
-            Frame();
+            Wait(seconds);
             if (trigger) Safe(() => trigger.Fire(EventTriggerType.PointerUp, data));
             return true;
         }

@@ -1,6 +1,7 @@
 using System;
 using ObreFen;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class EnemyTests
@@ -92,6 +93,15 @@ public class EnemyTests
         Aim(truck.gameObject);
         Assert.True(truck._isClicked);
         Assert.Equal(0.01f, Time.timeScale);
+        // held, the shield takes the truck's bullet: it bursts in front of the rider, who is not knocked down
+        Engine.Frame();
+        var shield = GameObject.Find("UIPlay/combat/CaissonBtn").GetComponent<EventTrigger>().triggers;
+        shield[0].callback.Invoke(null);
+        GameObject boom = null;
+        Assert.True(Until(() => (boom = GameObject.Find("bullet_boom")) != null, 600));
+        Assert.True(boom.transform.position.x > Level._playerCtr.transform.position.x + 1);
+        Assert.NotEqual(PlayerState.PlayerState_Fall, Level._playerCtr._state);
+        shield[1].callback.Invoke(null);
         bool shot = false;
         Assert.True(Until(() => (shot |= GameObject.Find("yunshucheBullet") != null) && Level._playerCtr._state == PlayerState.PlayerState_Fall, 900));
         Assert.False(truck._isClicked);

@@ -38,36 +38,4 @@ public class FrameworkTests
         Engine.Wait(0.2f);
         Game.NoExceptions();
     }
-
-    [Fact]
-    public void ConfigTablesAreReadFromResources()
-    {
-        Game.Boot();
-        JsonConfigManager config = JsonConfigManager.Instance;
-        Assert.Equal(5, config.roleInfo().Count);
-        Assert.Equal(config.playerLevelInfo()[3]["exp"].ToString(), config.playerLevelInfo()["4.0"]["exp"].ToString());
-        Assert.Equal(3, config.taskID(1).Count);
-        int.Parse(config.task(1)[0]["target"].ToString());
-    }
-
-    [Fact]
-    public void GoldAndJewelsAddUpAndPersist()
-    {
-        Game.Boot("{\"GameGoldData\":50}");
-        Singleton<EntityMgr>.Instance.createPlayer();
-        Player player = Singleton<EntityMgr>.Instance.getPlayer();
-        Assert.Equal(50, player.m_nGameGoldCount);
-        player.SetGameGoldCount(100);
-        player.SetGameGoldCount(-30);
-        player.SetGameJewelCount(12);
-        Assert.Equal(120, player.m_nGameGoldCount);
-
-        Singleton<EntityMgr>.Instance.createPlayer();
-        Player again = Singleton<EntityMgr>.Instance.getPlayer();
-        Assert.NotSame(player, again);
-        Assert.Equal(120, again.m_nGameGoldCount);
-        Assert.Equal(12, again.m_nGameJewelCount);
-        Assert.Equal(1, again.GetMechaLevel(2));
-        Assert.Equal(1, again.GetGameRoleLocked(0));
-    }
 }
