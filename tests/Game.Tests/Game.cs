@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -50,6 +51,10 @@ static class Game
     public static void Run(string prefs = "") => Play(prefs, p => p.m_nGameReStart = true);
 
     public static Player Player => ObreFen.Singleton<EntityMgr>.Instance.getPlayer();
+
+    // A private field of SoundMgr: "_bgm" (the music's AudioSource) or "_sounds" (the sounds by name).
+    public static object Sound(string field) =>
+        typeof(ObreFen.SoundMgr).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ObreFen.SoundMgr.Instance);
 
     public static string Text(string path) => GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 

@@ -7,9 +7,8 @@ using Xunit;
 
 public class HomeTests
 {
-    static object Sound(string field) => typeof(SoundMgr).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SoundMgr.Instance);
-    static bool MusicPlays => ((AudioSource)Sound("_bgm")).isPlaying;
-    static bool SoundPlays(string name) => ((Dictionary<string, AudioSource>)Sound("_sounds")).TryGetValue(name, out AudioSource s) && s.isPlaying;
+    static bool MusicPlays => ((AudioSource)Game.Sound("_bgm")).isPlaying;
+    static bool SoundPlays(string name) => ((Dictionary<string, AudioSource>)Game.Sound("_sounds")).TryGetValue(name, out AudioSource s) && s.isPlaying;
 
     [Fact]
     public void HomeButtonsOpenTheirScreensAndStartClosesTheHome()

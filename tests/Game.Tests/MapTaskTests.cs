@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using ObreFen;
 using UnityEngine;
 using UnityEngine.UI;
@@ -34,7 +33,7 @@ public class MapTaskTests
         Engine.Wait(0.5f);
         Assert.Equal(GameState.Play, GameManager.Instance.m_State);
         Assert.True(Game.Open("UIPlay"));
-        var bgm = (AudioSource)typeof(SoundMgr).GetField("_bgm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SoundMgr.Instance);
+        var bgm = (AudioSource)Game.Sound("_bgm");
         Assert.True(bgm.isPlaying && bgm.clip.name.EndsWith("music_game"));
         Assert.Equal("奔蛇摔倒0/10次", GameObject.Find("UIPlay").GetComponent<UIPlay>()._teskText.text);
 
