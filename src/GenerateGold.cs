@@ -87,7 +87,7 @@ public class GenerateGold : MonoBehaviour {
         _skDie.state.SetAnimation(0, "effect-chijinbi", false);
         this.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         this.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezePositionX;
-        this.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezePositionY;
+        this.GetComponent<Rigidbody2D>().constraints |= RigidbodyConstraints2D.FreezePositionY;
         StartCoroutine(goldUpdate());
     }
 

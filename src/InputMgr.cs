@@ -125,7 +125,7 @@ public class InputMgr : SingletonMono<InputMgr>
                     LevelController.Instance.onPlayerJump();
                 }
             }
-            else if (e.isMouse && e.clickCount == 1 && e.type == EventType.MouseUp)
+            else if (e.isMouse && e.type == EventType.MouseUp)
             {
                 m_nIsClickDown = false;
             }

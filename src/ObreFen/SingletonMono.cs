@@ -37,7 +37,7 @@ namespace ObreFen
 
         private static T Find()
         {
-            _created.RemoveAll(x => (object)x.gameObject != null && x == null);   // 已销毁的
+            _created.RemoveAll(x => x == null);   // 已销毁的
             foreach (SingletonMono<T> x in _created)
             {
                 if (x != null && x.gameObject != null && x.gameObject.activeInHierarchy)

@@ -269,7 +269,8 @@ public class UIRoleSelect : UIBase
 		m_CenterRole.name = "CenterRole"+type;
 		m_CenterRole.transform.parent = m_CenterRoleGrid.transform;
 		int[] scaleIndex = {65,65,60,65,65};
-		m_CenterRole.transform.localScale = new Vector3(scaleIndex[type],scaleIndex[type],65);//大小缩放
+		int scale = type < scaleIndex.Length ? scaleIndex[type] : 65;
+		m_CenterRole.transform.localScale = new Vector3(scale,scale,65);//大小缩放
 		m_CenterRole.transform.localPosition = m_CenterRoles[type].transform.position;
 		
 		//设置更换皮肤动画

@@ -126,7 +126,7 @@ namespace UnityEngine
             lastTapFrame = frameCount + 1;
             Press(p, TouchPhase.Began, EventType.MouseDown, clicks);
             Frame();
-            Press(p, TouchPhase.Ended, EventType.MouseUp, 1);
+            Press(p, TouchPhase.Ended, EventType.MouseUp, clicks);
             Frame();
         }
 

@@ -123,6 +123,7 @@ public class RunTests
         Assert.Equal(PlayerState_Falling, pc._state);
         Engine.Tap(568, 320);
         Assert.Equal(PlayerState_Climbs, pc._state);
+        Assert.False(InputMgr.Instance.m_nIsClickDown);
         Until(() => pc._state == PlayerState_Run, 2);
         Game.NoExceptions();
     }

@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using ObreFen;
 using UnityEngine;
 using Xunit;
@@ -51,5 +54,19 @@ public class StartTests
         Assert.Contains("StartBtn", Engine.Show("UIHome"));
         Assert.Equal(120, ObreFen.Singleton<EntityMgr>.Instance.getPlayer().m_nGameGoldCount);
         Game.NoExceptions();
+    }
+
+    [Fact]
+    public void TheHostAnswersANonNumberWithItsCommandsAndGoesOn()
+    {
+        var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" --prefs \"" + Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json") + "\"")
+            { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+        using var host = Process.Start(start);
+        host.StandardInput.Write("wait x\nwait 0.5\nshow UILogo\nquit\n");
+        string output = host.StandardOutput.ReadToEnd();
+        host.WaitForExit();
+        Assert.True(host.ExitCode == 0, host.StandardError.ReadToEnd());
+        Assert.Contains("commands:", output);
+        Assert.Contains("ImageLogo", output);
     }
 }

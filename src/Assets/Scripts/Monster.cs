@@ -44,7 +44,10 @@ public class Monster : MonoBehaviour
     {
         if (trackEntry.TrackIndex == 0)
         {
-            _state = MonsterState.MonsterState_fly;
+            if (_state == MonsterState.MonsterState_appear)
+            {
+                _state = MonsterState.MonsterState_fly;
+            }
             _skObj.state.SetAnimation(2, "idle", true);
         }
         
@@ -140,6 +143,7 @@ public class Monster : MonoBehaviour
         {
             return;
         }
+        _state = MonsterState.MonsterState_die;
         GetComponent<Rigidbody2D>().simulated = false;
         gameObject.GetComponent<Collider2D>().enabled = false;
         GetComponent<Rigidbody2D>().velocity = new Vector2(0, 0);

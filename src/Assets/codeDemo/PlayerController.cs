@@ -716,6 +716,16 @@ public class PlayerController : EventNode
             _weaponCount += Time.deltaTime * 100;
         }
     }
+    private void Update()
+    {
+        if (_gameModel.IsPuase) { return; }
+        if (LevelController.Instance.m_nStopGame) { return; }
+
+        if (Input.GetKeyDown(KeyCode.J))
+        {
+            PlayerJump();
+        }
+    }
     private void FixedUpdate()
     {
         if (_gameModel.IsPuase) { return; }
@@ -770,12 +780,6 @@ public class PlayerController : EventNode
                 onCallMecha(false);
             }
         }
-
-        if (Input.GetKeyDown(KeyCode.J))
-        {
-            PlayerJump();
-        }
-
 
         // 踩地光效
         GroundParticle();

@@ -46,7 +46,7 @@ public class Bullet : MonoBehaviour
 
     private void OnDestroy()
     {
-        if (m_Instance != null)
+        if (m_Instance == this)
         {
             m_Instance = null;
         }

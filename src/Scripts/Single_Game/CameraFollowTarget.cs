@@ -159,7 +159,7 @@ public class CameraFollowTarget : MonoBehaviour
         }
         
         //距离
-        float dis = Mathf.Abs(Mathf.Abs(m_nPlayerTransform.position.y) - Mathf.Abs(hit.point.y));//主角和地面y距离
+        float dis = Mathf.Abs(m_nPlayerTransform.position.y - hit.point.y);//主角和地面y距离
         float x = m_nPlayerTransform.position.x + m_nParam.m_nMargin.x;
         float y = hit.point.y + dis * 0.4f + m_nParam.m_nMargin.y;
         //插值

@@ -584,7 +584,7 @@ public class LevelController : ObreFen.SingletonMono<LevelController>
                     break;
                 case 2:
                     // 跑酷的距离
-                    ObreFen.Singleton<EntityMgr>.Instance.getPlayer().m_nTaskListType[i] = _score >= target ? true : false;
+                    ObreFen.Singleton<EntityMgr>.Instance.getPlayer().m_nTaskListType[i] = _distance >= target ? true : false;
                     break;
                 case 3:
                     // 金币

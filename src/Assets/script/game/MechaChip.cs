@@ -110,7 +110,7 @@ public class MechaChip : MonoBehaviour {
         {
             this.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
             this.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezePositionX;
-            this.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezePositionY;
+            this.GetComponent<Rigidbody2D>().constraints |= RigidbodyConstraints2D.FreezePositionY;
         }
         StartCoroutine(chipUpdate());
         this.gameObject.GetComponent<Collider2D>().enabled = false;

@@ -594,6 +594,8 @@ public class UIMap : UIBase, IBeginDragHandler
 		if (!m_nIsCanDrag) {
 			return;
 		}
+		m_nOnDrag = false;
+		m_nOnChange = false;
 	}
 	#endregion
 
