@@ -59,8 +59,11 @@ public class StartTests
     [Fact]
     public void TheHostAnswersANonNumberWithItsCommandsAndGoesOn()
     {
-        var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" --prefs \"" + Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json") + "\"")
-            { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+        var start = new ProcessStartInfo("dotnet")
+        {
+            ArgumentList = { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--prefs", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json") },
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
+        };
         using var host = Process.Start(start);
         host.StandardInput.Write("wait x\nwait 0.5\nshow UILogo\nquit\n");
         string output = host.StandardOutput.ReadToEnd();
