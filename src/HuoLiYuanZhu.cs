@@ -121,7 +121,7 @@ public class HuoLiYuanZhu : MonoBehaviour
                 }
             }
 
-            bool tuLangBack = false;
+            bool isYunshucheClicked = false;
             foreach (GameObject yunshu in LevelController.Instance.m_nYunShuCheList)
             {
                 bool tuLang = yunshu.GetComponent<Yunshuche>()._isClicked;
@@ -131,10 +131,10 @@ public class HuoLiYuanZhu : MonoBehaviour
                     {
                         _isShow = false;
                     }
-                    tuLangBack = true;
+                    isYunshucheClicked = true;
                 }
             }
-            if (!tuLangBack)
+            if (!isYunshucheClicked)
             {
                 if (TuLang.Instance._huoLiYuanZhuBack || _playerCtr._state == PlayerState.PlayerState_Fall)
                 {
@@ -158,26 +158,26 @@ public class HuoLiYuanZhu : MonoBehaviour
 
     private void addButtle()
     {
-        GameObject button = Singleton<ObjPool>.Instance.OnGetObj("bullet_yuanzhu", "PlayerPrefab/");
-        button.name = "bullet_yuanzhu";
-        button.transform.position = new Vector3(_shooterObj.transform.position.x + 2.0f, _shooterObj.transform.position.y, _shooterObj.transform.position.z);
+        GameObject bulletObj = Singleton<ObjPool>.Instance.OnGetObj("bullet_yuanzhu", "PlayerPrefab/");
+        bulletObj.name = "bullet_yuanzhu";
+        bulletObj.transform.position = new Vector3(_shooterObj.transform.position.x + 2.0f, _shooterObj.transform.position.y, _shooterObj.transform.position.z);
 
-        Bullet bullet = button.GetComponent<Bullet>();
+        Bullet bullet = bulletObj.GetComponent<Bullet>();
         bullet.m_State = Bullet.ButtleType.Normal;
         bullet._moveSpeed = 6000;
 
         // 遍历 运输车 添加子弹后 找到运输车 终点重新赋值
-        bool tuLangBack = false;
+        bool isYunshucheClicked = false;
         foreach (GameObject yunshu in LevelController.Instance.m_nYunShuCheList)
         {
             bool tuLang = yunshu.GetComponent<Yunshuche>()._isClicked;
             if (tuLang)
             {
                 bullet._endPos = yunshu.gameObject.transform.position;
-                tuLangBack = true;
+                isYunshucheClicked = true;
             }
         }
-        if (!tuLangBack)
+        if (!isYunshucheClicked)
         {
             bullet._endPos = TuLang.Instance.gameObject.transform.position;
         }

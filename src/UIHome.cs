@@ -33,8 +33,8 @@ public class UIHome : UIBase
         InitUI();
         HideTip();
 
-        JsonData a;
-        a = Singleton<JsonConfigManager>.Instance.sound();
+        JsonData soundInfo;
+        soundInfo = Singleton<JsonConfigManager>.Instance.sound();
         
         if (_bShowAds)
         {

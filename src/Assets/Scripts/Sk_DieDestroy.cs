@@ -21,18 +21,18 @@ public class Sk_DieDestroy : MonoBehaviour
         }
         else
         {
-            bool flag = false;
+            bool isYunshucheClicked = false;
             foreach (GameObject item in ObreFen.SingletonMono<LevelController>.Instance.m_nYunShuCheList)
             {
                 bool flag2 = item.GetComponent<Yunshuche>()._isClicked;
 
                 if (flag2 == true)
                 {
-                    flag = true;
+                    isYunshucheClicked = true;
                 }
             }
 
-            if (flag == false)
+            if (isYunshucheClicked == false)
             {
                 Time.timeScale = 1;
             }

@@ -660,15 +660,15 @@ public class PlayerController : EventNode
     private void Jump()
     {
         GetComponent<Rigidbody2D>().angularVelocity = 0.0f;
-        float num = transform.localEulerAngles.z;
-        if (num >= 180)
+        float angleZ = transform.localEulerAngles.z;
+        if (angleZ >= 180)
         {
-            num -= 360;
+            angleZ -= 360;
         }
         float Speedy = 0;
-        if (num > 0) //角度为正数时增加竖直速度
+        if (angleZ > 0) //角度为正数时增加竖直速度
         {
-            Speedy = num * 0.5f;
+            Speedy = angleZ * 0.5f;
         }
         float playerSpeedYY = _playerSpeedY + Speedy;
         GetComponent<Rigidbody2D>().velocity = new Vector2(_playerSpeedX , playerSpeedYY);
@@ -1042,14 +1042,14 @@ public class PlayerController : EventNode
     {
         Vector2 v2 = (Vector2)_coll1.position;
         Vector2 dir = Vector2.down;
-        float i = 0.6f;
+        float raylen = 0.6f;
 
         Vector2 v22 = (Vector2)_coll2.position;
         Vector2 dir2 = Vector2.down;
         Debug.DrawRay(v2, dir, Color.green);
         Debug.DrawRay(v22, dir2, Color.green);
-        RaycastHit2D hit = Physics2D.Raycast(v2, dir, i, _groundLayer);
-        RaycastHit2D hit2 = Physics2D.Raycast(v22, dir2, i, _groundLayer);
+        RaycastHit2D hit = Physics2D.Raycast(v2, dir, raylen, _groundLayer);
+        RaycastHit2D hit2 = Physics2D.Raycast(v22, dir2, raylen, _groundLayer);
 
         if (hit.collider != null || hit2.collider != null)
         {

@@ -127,10 +127,10 @@ public class Bullet : MonoBehaviour
 
     private void PlayBoomSk(string name, float scale)
     {
-        GameObject kk = Singleton<ObjPool>.Instance.OnGetObj(name,"PlayerPrefab/");        
-        kk.name = "bullet_boom"; 
-        kk.transform.localScale = Vector3.one * scale;
-        kk.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z); 
+        GameObject boomObj = Singleton<ObjPool>.Instance.OnGetObj(name,"PlayerPrefab/");        
+        boomObj.name = "bullet_boom"; 
+        boomObj.transform.localScale = Vector3.one * scale;
+        boomObj.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z); 
         CameraFollowTarget.Instance.ShakeSmall();
     
     }

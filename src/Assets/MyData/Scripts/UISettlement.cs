@@ -41,8 +41,8 @@ public class UISettlement : UIBase {
 
     private void InitCamera()
     {
-        GameObject gameObject = GlobalConsts.GetMainCameraGameObject();
-        this.gameObject.GetComponent<Canvas>().worldCamera = gameObject.GetComponent<Camera>();
+        GameObject cameraObject = GlobalConsts.GetMainCameraGameObject();
+        this.gameObject.GetComponent<Canvas>().worldCamera = cameraObject.GetComponent<Camera>();
         this.gameObject.GetComponent<Canvas>().planeDistance = 20;
     }
 
@@ -74,8 +74,8 @@ public class UISettlement : UIBase {
     {
         
         yield return new WaitForSeconds(0.02f);
-        GameObject gameObject = GameObject.Find("ImageBg");
-        ScaleIn scale = gameObject.AddComponent(typeof(ScaleIn)) as ScaleIn;
+        GameObject imageBg = GameObject.Find("ImageBg");
+        ScaleIn scale = imageBg.AddComponent(typeof(ScaleIn)) as ScaleIn;
         scale.ActionCall = () =>
         {
         };

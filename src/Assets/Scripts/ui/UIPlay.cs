@@ -131,17 +131,17 @@ public class UIPlay : UIBase
         
         EventTrigger _eventTrigger = _caissonBtn.gameObject.GetComponent<EventTrigger>();
 
-        EventTrigger.Entry entry2 = new EventTrigger.Entry();
-        entry2.eventID = EventTriggerType.PointerDown;
-        entry2.callback = new EventTrigger.TriggerEvent();
-        entry2.callback.AddListener(OnPointerDown);
-        _eventTrigger.triggers.Add(entry2);
+        EventTrigger.Entry pointerDownEntry = new EventTrigger.Entry();
+        pointerDownEntry.eventID = EventTriggerType.PointerDown;
+        pointerDownEntry.callback = new EventTrigger.TriggerEvent();
+        pointerDownEntry.callback.AddListener(OnPointerDown);
+        _eventTrigger.triggers.Add(pointerDownEntry);
 
-        EventTrigger.Entry entry3 = new EventTrigger.Entry();
-        entry3.eventID = EventTriggerType.PointerUp;
-        entry3.callback = new EventTrigger.TriggerEvent();
-        entry3.callback.AddListener(PointerUp);
-        _eventTrigger.triggers.Add(entry3);
+        EventTrigger.Entry pointerUpEntry = new EventTrigger.Entry();
+        pointerUpEntry.eventID = EventTriggerType.PointerUp;
+        pointerUpEntry.callback = new EventTrigger.TriggerEvent();
+        pointerUpEntry.callback.AddListener(PointerUp);
+        _eventTrigger.triggers.Add(pointerUpEntry);
     }
     private void OnPointerDown(BaseEventData pointData){
         Debug.Log("防御已装载");
@@ -156,8 +156,8 @@ public class UIPlay : UIBase
 
     void OnEnable(){
         if(SingletonMono<LevelController>.Instance._bRefurbishUI){
-            int initCamera = Singleton<EntityMgr>.Instance.getPlayer().GetIsHelp(0);
-            if(initCamera == 0){
+            int isHelp = Singleton<EntityMgr>.Instance.getPlayer().GetIsHelp(0);
+            if(isHelp == 0){
                 InitCamera(100);
             }
 

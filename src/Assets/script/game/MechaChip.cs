@@ -26,8 +26,8 @@ public class MechaChip : MonoBehaviour {
             _rigbodyMass = GetComponent<Rigidbody2D>().mass;
 
             _playerCtr = GameObject.Find("Player").GetComponent<PlayerController>();
-            float max = _playerCtr.GetComponent<Rigidbody2D>().velocity.x;
-            this.GetComponent<Rigidbody2D>().AddForce(Vector2.right * Random.Range(500, 900) * max * 0.7f + Vector2.up * Random.Range(3000, 7000));
+            float rx = _playerCtr.GetComponent<Rigidbody2D>().velocity.x;
+            this.GetComponent<Rigidbody2D>().AddForce(Vector2.right * Random.Range(500, 900) * rx * 0.7f + Vector2.up * Random.Range(3000, 7000));
         }
 	}
 

@@ -302,7 +302,7 @@ public class TuLang : MonoBehaviour
 			if(!_gameModel.IsAttackState){
 				addBulletSpider();
 			}else{
-				addMonster();
+				addTuLangBullet();
 			}
 		}
 	}
@@ -585,7 +585,7 @@ public class TuLang : MonoBehaviour
 		gameObj.transform.position=new Vector3(_monsterPos.transform.position.x,_monsterPos.transform.position.y,_monsterPos.transform.position.z);
 	}
 	
-	private void addMonster()
+	private void addTuLangBullet()
 	{
 		GameObject gameObj=Singleton<ObjPool>.Instance.OnGetObj("TuLangButtle", "PlayerPrefab/");
 		gameObj.name="tulangBullet";

@@ -61,7 +61,7 @@ public class UIMap : UIBase, IBeginDragHandler
 	private bool m_nIsHaveData;
 
 
-	public int lll = 7;
+	public int lineSpeed = 7;
 
 	private float _lineLeftTime = 0f;
 	private float _frameLeftTime;
@@ -427,10 +427,10 @@ public class UIMap : UIBase, IBeginDragHandler
 	}
 	private void FixedUpdate(){
 		if (!m_nButtonLeftRightMove) {
-			_lineLeftTime += Time.deltaTime*lll;
+			_lineLeftTime += Time.deltaTime*lineSpeed;
 			if (_lineLeftTime >= 1f) {
 				_lineLeftTime = 1f;
-				_frameLeftTime += Time.deltaTime * lll;
+				_frameLeftTime += Time.deltaTime * lineSpeed;
 				if (_frameLeftTime > 1f) {
 					_frameLeftTime = 1f;
 				}
@@ -441,10 +441,10 @@ public class UIMap : UIBase, IBeginDragHandler
 			_lineLeft.fillAmount = _lineLeftTime;
 			_frameLeft.localScale = new Vector3 (_frameLeftTime, _frameLeft.localScale.y, _frameLeft.localScale.z);
 
-			_lineRightTime += Time.deltaTime*lll;
+			_lineRightTime += Time.deltaTime*lineSpeed;
 			if (_lineRightTime >= 1f) {
 				_lineRightTime = 1f;
-				_frameRightTime += Time.deltaTime * lll;
+				_frameRightTime += Time.deltaTime * lineSpeed;
 				if (_frameRightTime > 1f) {
 					_frameRightTime = 1f;
 				}

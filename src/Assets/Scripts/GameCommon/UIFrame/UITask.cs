@@ -224,14 +224,14 @@ public class UITask : UIBase
 			int ID = int.Parse (item.name);
 			item.transform.localPosition = new Vector3 (0, -10-ID*160, 0);
 
-			string mapIconImAGEpATH = string.Empty;
+			string mapIconImagePath = string.Empty;
 			if (ID == m_CurrTaskSelect) {
-				mapIconImAGEpATH = "Textures/Task/task_ui_ditudikuang_gaoliang";
+				mapIconImagePath = "Textures/Task/task_ui_ditudikuang_gaoliang";
 				Text mapNameText = item.transform.Find ("MapName").GetComponent<Text> ();
 				mapNameText.color = new Color (255.0f/255.0f, 255.0f/255.0f, 255.0f/255.0f, 255.0f/255.0f);
 				mapNameText.fontSize = 25;
 			} else {
-				mapIconImAGEpATH = "Textures/Task/task_ui_ditudikuang";
+				mapIconImagePath = "Textures/Task/task_ui_ditudikuang";
 				Text mapNameText = item.transform.Find ("MapName").GetComponent<Text> ();
 				mapNameText.color = new Color (22.0f/255.0f, 81.0f/255.0f, 126.0f/255.0f, 255.0f/255.0f);
 				mapNameText.fontSize = 22;
@@ -247,7 +247,7 @@ public class UITask : UIBase
 
 			Image mapIconImage = item.GetComponent<Image> ();
 			Sprite image = new Sprite();
-			image = Resources.Load(mapIconImAGEpATH, image.GetType()) as Sprite;
+			image = Resources.Load(mapIconImagePath, image.GetType()) as Sprite;
 			mapIconImage.sprite = image;
 
 			Text CurrentTaskCount = item.transform.Find("TxtCurrent").GetComponent<Text>();
