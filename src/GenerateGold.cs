@@ -60,7 +60,7 @@ public class GenerateGold : MonoBehaviour {
         }
 
         Vector3 pos = this.transform.position;
-        if (Camera.main.WorldToScreenPoint(pos).x < (float)(-200.0f * (Screen.width / 1136.0f)))
+        if (Camera.main.WorldToScreenPoint(pos).x < -200.0f * (Screen.width / 1136.0f))
         {
             Destroy(this.gameObject);
         }

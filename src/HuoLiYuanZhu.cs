@@ -124,8 +124,7 @@ public class HuoLiYuanZhu : MonoBehaviour
             bool isYunshucheClicked = false;
             foreach (GameObject yunshu in LevelController.Instance.m_nYunShuCheList)
             {
-                bool tuLang = yunshu.GetComponent<Yunshuche>()._isClicked;
-                if (tuLang)
+                if (yunshu.GetComponent<Yunshuche>()._isClicked)
                 {
                     if (yunshu.GetComponent<Yunshuche>()._isDead)
                     {
@@ -170,8 +169,7 @@ public class HuoLiYuanZhu : MonoBehaviour
         bool isYunshucheClicked = false;
         foreach (GameObject yunshu in LevelController.Instance.m_nYunShuCheList)
         {
-            bool tuLang = yunshu.GetComponent<Yunshuche>()._isClicked;
-            if (tuLang)
+            if (yunshu.GetComponent<Yunshuche>()._isClicked)
             {
                 bullet._endPos = yunshu.gameObject.transform.position;
                 isYunshucheClicked = true;

@@ -65,8 +65,7 @@ public class InputMgr : SingletonMono<InputMgr>
                 {
                     if (!m_nPlayerCtr.getIsMecha())
                     {
-                        int count = m_nPlayerCtr._bulletCount;
-                        if (count > 0)
+                        if (m_nPlayerCtr._bulletCount > 0)
                         {
                             Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                             m_nPlayerCtr._skWeapon_AttackPlay(new Vector3(pos.x, pos.y, -4));

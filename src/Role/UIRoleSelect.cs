@@ -265,7 +265,7 @@ public class UIRoleSelect : UIBase
 		{
 			Destroy(m_CenterRole);
 		}
-		m_CenterRole = Instantiate(m_CenterRoles[type], m_CenterRoles[type].transform.position, Quaternion.identity) as GameObject;
+		m_CenterRole = Instantiate(m_CenterRoles[type], m_CenterRoles[type].transform.position, Quaternion.identity);
 		m_CenterRole.name = "CenterRole"+type;
 		m_CenterRole.transform.parent = m_CenterRoleGrid.transform;
 		int[] scaleIndex = {65,65,60,65,65};

@@ -24,9 +24,7 @@ public class Sk_DieDestroy : MonoBehaviour
             bool isYunshucheClicked = false;
             foreach (GameObject item in ObreFen.SingletonMono<LevelController>.Instance.m_nYunShuCheList)
             {
-                bool flag2 = item.GetComponent<Yunshuche>()._isClicked;
-
-                if (flag2 == true)
+                if (item.GetComponent<Yunshuche>()._isClicked)
                 {
                     isYunshucheClicked = true;
                 }

@@ -253,7 +253,7 @@ public class PlayerController : EventNode
         objTmp.transform.parent = _trailRenderer.transform;
         _coll1 = transform.Find("coll1").gameObject.transform;
         _coll2 = transform.Find("coll2").gameObject.transform;
-        (_skfangyu2).gameObject.SetActive(false);
+        _skfangyu2.gameObject.SetActive(false);
 
         JsonData jsonData1 = JsonConfigManager.Instance.mechasInfo();
         _mechaObj = ObjPool.Instance.OnGetObj(jsonData1[(int)_mechaId]["mechaAni"].ToString(), "PlayerPrefab/");
@@ -1114,8 +1114,7 @@ public class PlayerController : EventNode
         }
         else
         {
-            PropSkill tmp = LevelController.Instance.getPropSkill();
-            if (tmp != PropSkill.PropSkill_Dash)
+            if (LevelController.Instance.getPropSkill() != PropSkill.PropSkill_Dash)
             {
                 CameraFollowTarget.Instance.SoftSnowChange(2);
             }
@@ -1154,7 +1153,7 @@ public class PlayerController : EventNode
         }
 
         _state = state;
-        if ((int)state == (int)PlayerState.PlayerState_Run)
+        if (state == PlayerState.PlayerState_Run)
         {
             _skRole.skeleton.SetSlotsToSetupPose();
             _skRole.state.ClearTracks();
@@ -1230,7 +1229,7 @@ public class PlayerController : EventNode
     /// <param name="state"></param>
     private void onMechaState(PlayerState state)
     {
-        if ((int)state == (int)PlayerState.PlayerState_Run)
+        if (state == PlayerState.PlayerState_Run)
         {
             _state = state;
 

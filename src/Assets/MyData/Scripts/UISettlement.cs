@@ -177,7 +177,7 @@ public class UISettlement : UIBase {
         {
             UnityEngine.Object.Destroy(_roleObj);
         }
-        _roleObj = UnityEngine.Object.Instantiate(_RolesObj[(int)rType], _RolesObj[(int)rType].transform.position, Quaternion.identity) as GameObject;
+        _roleObj = UnityEngine.Object.Instantiate(_RolesObj[(int)rType], _RolesObj[(int)rType].transform.position, Quaternion.identity);
         _roleObj.name = "CenterRole" + (int)rType;
         _roleObj.transform.parent = _skObj.transform;
         _roleObj.transform.localScale = new Vector3(90, 90, 90);

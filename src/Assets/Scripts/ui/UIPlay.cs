@@ -660,7 +660,7 @@ public class UIPlay : UIBase
             }
         }
 
-        GameObject go = GameObject.Instantiate(_tipsTemp) as GameObject;
+        GameObject go = GameObject.Instantiate(_tipsTemp);
         go.transform.SetParent(_TipsObj.transform);
         go.transform.localScale = new Vector3(1,1,1);
         go.transform.localPosition = new Vector3(0,0,0);

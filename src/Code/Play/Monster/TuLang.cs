@@ -86,7 +86,7 @@ public class TuLang : MonoBehaviour
 		_shootPetObj.SetActive(false);
 		_shootPetObj.GetComponent<SpriteRenderer>().color=new Color(1,1,1,0.8f);
 		playerController.initBulletCount();
-		_shooterAnimation=(Animation)_shootEndObj.GetComponent<Animation>();
+		_shooterAnimation=_shootEndObj.GetComponent<Animation>();
 		_shooterAnimation.Play("shooter_shoot");
 		_shootEndObj.transform.Find("Sprite").gameObject.SetActive(false);
 
@@ -181,8 +181,7 @@ public class TuLang : MonoBehaviour
 
 		bool _isShoot=false;
 		foreach(GameObject _yunshuche in SingletonMono<LevelController>.Instance.m_nYunShuCheList){
-			bool _b=_yunshuche.GetComponent<Yunshuche>()._isClicked;
-			if(_b){
+			if(_yunshuche.GetComponent<Yunshuche>()._isClicked){
 				_isShoot=true;
 			}
 		}
@@ -199,8 +198,7 @@ public class TuLang : MonoBehaviour
 	{
 		bool _isShoot=false;
 		foreach(GameObject _yunshuche in SingletonMono<LevelController>.Instance.m_nYunShuCheList){
-			bool _b=_yunshuche.GetComponent<Yunshuche>()._isClicked;
-			if(_b){
+			if(_yunshuche.GetComponent<Yunshuche>()._isClicked){
 				_isShoot=true;
 			}
 		}
@@ -321,8 +319,7 @@ public class TuLang : MonoBehaviour
 				if(_countMonsterNum>=_MonsterNum){
 					bool _isShoot=false;
 					foreach(GameObject _yunshuche in SingletonMono<LevelController>.Instance.m_nYunShuCheList){
-						bool _b=_yunshuche.GetComponent<Yunshuche>()._isClicked;
-						if(_b){
+						if(_yunshuche.GetComponent<Yunshuche>()._isClicked){
 							_isShoot=true;
 						}
 					}
@@ -486,8 +483,7 @@ public class TuLang : MonoBehaviour
 			bool _isYunshucheClicked=false;
             foreach (GameObject _yunshuche in SingletonMono<LevelController>.Instance.m_nYunShuCheList)
             {
-                bool _b = _yunshuche.GetComponent<Yunshuche>()._isClicked;
-                if (_b)
+                if (_yunshuche.GetComponent<Yunshuche>()._isClicked)
                 {
                     _isYunshucheClicked = true;
                 }
@@ -553,8 +549,7 @@ public class TuLang : MonoBehaviour
 		{
 			bool _isShoot=false;
 			foreach(GameObject _yunshuche in SingletonMono<LevelController>.Instance.m_nYunShuCheList){
-				bool _b=_yunshuche.GetComponent<Yunshuche>()._isClicked;
-				if(_b){
+				if(_yunshuche.GetComponent<Yunshuche>()._isClicked){
 					_isShoot=true;
 				}
 			}

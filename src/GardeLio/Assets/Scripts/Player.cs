@@ -96,8 +96,7 @@ public class Player
     /// <param name="Value"></param>
     public void SetCartoonLooked(int value)
     {
-        int intdata = value;
-        PlayerPrefs.SetInt("Cartoon", intdata);
+        PlayerPrefs.SetInt("Cartoon", value);
         PlayerPrefs.Save();
     }
 
@@ -110,8 +109,7 @@ public class Player
 
     public void SetIsHelp(int value)
     {
-        int intdata = value;
-        PlayerPrefs.SetInt("Help", intdata);
+        PlayerPrefs.SetInt("Help", value);
         PlayerPrefs.Save();
     }
 

@@ -95,7 +95,7 @@ public class UIAchievementTask : ObreFen.UIBase {
 			return;
 		for(int i = 0; i < _achievementTeskCount; i++)
 		{
-			GameObject item = GameObject.Instantiate(mItem) as GameObject;
+			GameObject item = GameObject.Instantiate(mItem);
 			item.name = i.ToString();
 			item.transform.SetParent(mItem.transform.parent);
 			item.transform.localEulerAngles = Vector3.zero;

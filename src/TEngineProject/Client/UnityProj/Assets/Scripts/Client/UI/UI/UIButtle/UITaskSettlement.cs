@@ -198,7 +198,7 @@ public class UITaskSettlement : UIBase
 
         for (int i = 0; i < haveEXP; i++)
         {
-            GameObject nShowStarItem = (GameObject)Instantiate(m_nShowStarItem);
+            GameObject nShowStarItem = Instantiate(m_nShowStarItem);
             nShowStarItem.name = i.ToString();
             nShowStarItem.transform.SetParent(m_nShowStarItem.transform.parent);
             nShowStarItem.transform.localEulerAngles = Vector3.zero;
@@ -261,7 +261,7 @@ public class UITaskSettlement : UIBase
 
         for (int i = 0; i < 3; i++)
         {
-            GameObject nShowTaskItem = (GameObject)Instantiate(m_nShowTaskItem);
+            GameObject nShowTaskItem = Instantiate(m_nShowTaskItem);
             nShowTaskItem.name = i.ToString();
             nShowTaskItem.transform.SetParent(m_nShowTaskItem.transform.parent);
             nShowTaskItem.transform.localEulerAngles = Vector3.zero;

@@ -73,7 +73,7 @@ public class UITest : UIBase
 
         for (int i = 0; i < listNum; i++)
         {
-            GameObject nShowTaskItem = (GameObject)Instantiate(m_nShowTaskItem);
+            GameObject nShowTaskItem = Instantiate(m_nShowTaskItem);
             nShowTaskItem.name = i.ToString();
             nShowTaskItem.transform.parent = m_nShowTaskItem.transform.parent;
             nShowTaskItem.transform.localEulerAngles = Vector3.zero;
