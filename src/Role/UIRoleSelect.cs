@@ -76,7 +76,7 @@ public class UIRoleSelect : UIBase
 	void OnEnable()
 	{
 		InitCamera();
-		NotificationCenter.Get().AddEventListener(1u, ReSetGoldJewel);
+		NotificationCenter.Get().AddEventListener(EVENTID.ReSetGoldEvent, ReSetGoldJewel);
 		initGoldJewelData();
 	}
 	
@@ -97,7 +97,7 @@ public class UIRoleSelect : UIBase
 	//	关闭按钮
 	private void onCloseBtn(){
 		SoundMgr.Instance.SoundPlay("ui_close",false,1);
-		NotificationCenter.Get().RemoveEventListener(1u, ReSetGoldJewel);
+		NotificationCenter.Get().RemoveEventListener(EVENTID.ReSetGoldEvent, ReSetGoldJewel);
 		ResetData();
 		UIManager.Instance.CloseUI(EnumUIType.UIRoleSelect);
 	}

@@ -55,7 +55,7 @@ public class UIMecha : UIBase
 
 	void OnEnable(){
 		InitCamera ();
-		NotificationCenter.Get().AddEventListener(1u,
+		NotificationCenter.Get().AddEventListener(EVENTID.ReSetGoldEvent,
 			new NotificationCenter.NotificationDelegate(ReSetGoldJewel));
 		initGoldJewelData ();
 	}
@@ -76,7 +76,7 @@ public class UIMecha : UIBase
 
 	private void onCloseBtn(){
 		SoundMgr.Instance.SoundPlay ("ui_close", false, 1f);
-		NotificationCenter.Get().RemoveEventListener(1u,
+		NotificationCenter.Get().RemoveEventListener(EVENTID.ReSetGoldEvent,
 			new NotificationCenter.NotificationDelegate(ReSetGoldJewel));
 		ResetData ();
 		UIManager.Instance.CloseUI (EnumUIType.UIMecha);

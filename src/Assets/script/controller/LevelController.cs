@@ -115,7 +115,7 @@ public class LevelController : ObreFen.SingletonMono<LevelController>
         _gameModel.IsPuase       = false;
         _gameModel.FristOnClickYunShuChe = false;
 
-        if (ObreFen.Singleton<EntityMgr>.Instance.getPlayer()._ePlatfrom == 0)
+        if (ObreFen.Singleton<EntityMgr>.Instance.getPlayer()._ePlatfrom == EPlatfrom.Editor)
         {
             _chipsMaxNum = 10;
         }

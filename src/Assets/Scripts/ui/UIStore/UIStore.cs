@@ -204,7 +204,7 @@ public class UIStore : UIBase
     {
         InitCamera();
         NotificationCenter.Get().AddEventListener(2u, NotificationTaskInfo);
-        NotificationCenter.Get().AddEventListener(1u, ReSetGoldJewel);
+        NotificationCenter.Get().AddEventListener(EVENTID.ReSetGoldEvent, ReSetGoldJewel);
     }
 
     #endregion
@@ -258,7 +258,7 @@ public class UIStore : UIBase
 
     protected override void OnRelease()
     {
-        NotificationCenter.Get().RemoveEventListener(1u, ReSetGoldJewel);
+        NotificationCenter.Get().RemoveEventListener(EVENTID.ReSetGoldEvent, ReSetGoldJewel);
     }
     #endregion
 
@@ -346,7 +346,7 @@ public class UIStore : UIBase
         SoundMgr.Instance.SoundPlay("ui_close", false);
 
         //通知主界面刷新货币显示
-        NotificationCenter.Get().PostDispatchEvent(1u);
+        NotificationCenter.Get().PostDispatchEvent(EVENTID.ReSetGoldEvent);
 
         NotificationCenter.Get().RemoveEventListener(2u, NotificationTaskInfo);
 
