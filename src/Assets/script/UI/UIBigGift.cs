@@ -189,8 +189,8 @@ public class UIBigGift : UIBase
             item.transform.Find("NewPrice").GetComponent<Text>().text = "现价：" + m_JsonBigGiftInfo[Index]["newprice"].ToString() + "元";
 
             int ID = int.Parse(m_JsonBigGiftInfo[Index]["sortid"].ToString());
-            int nClose = int.Parse(m_JsonBigGiftInfo[Index]["hotbuy"].ToString());
-            bool hot = nClose == 1 ? true : false;
+            int nHotBuy = int.Parse(m_JsonBigGiftInfo[Index]["hotbuy"].ToString());
+            bool hot = nHotBuy == 1 ? true : false;
             item.transform.Find("HotBuy").gameObject.SetActive(hot);
 
             string icon = m_JsonBigGiftInfo[Index]["icon"].ToString();
